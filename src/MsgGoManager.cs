@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MsgGoManager : MonoBehaviour {
+
+    public GameObject screen;
+    public Text text;
+
+    private static MsgGoManager m;
+
+    private int menu, submenu;
+    private float pos;
+
+    void Awake() {
+        m = this;
+    }
+
+    // Use this for initialization
+    public void Start() {
+    }
+
+    /// <summary>
+    /// Stores the target menu for go(); needs an instance whose Awake has already run, otherwise m
+    /// is null.
+    /// </summary>
+    public static void show(string text, int menu, int submenu, float pos = 1) {
+        m.menu = menu;
+        m.submenu = submenu;
+        m.pos = pos;
+        m.screen.SetActive(true);
+        m.text.text = text;
+    }
+
+    public void go() {
+        // The target is passed as one comma-joined string, e.g. menu 3, submenu 2, pos 0.71 gives
+        // "3,2,0.71".
+        MenuManager.instance.goDirect(menu + "," + submenu + "," + pos);
+        screen.SetActive(false);
+    }
+
+    public void hide() {
+        screen.SetActive(false);
+    }
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ObjectRotation {
+    public TileObjectRotation o;
+	public bool[] space;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShareManager : MonoBehaviour
+{
+
+    public InputField text;
+
+
+
+
+    static ShareManager s;
+
+    public static bool SystemLoaded()
+    {
+        return true;
+    }
+}
