@@ -28,12 +28,12 @@ public class AffinityManager:MonoBehaviour
             action(Player.instance.affinity);
         }
     }
-    public void get(Action<Element> action)
+    public void get(Action<Element> action = null)
     {
         this.action = action;
         // An unset affinity opens the picker and the callback waits for set; otherwise it runs at
         // once with the stored value.
-        if (Player.instance.affinity == Element.none)
+        if (Player.instance.affinity == Element.None)
         {
             show();
         }

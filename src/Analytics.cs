@@ -424,7 +424,7 @@ public class Analytics:MonoBehaviour
     /// <summary>
     /// Forwarded as an "Exception" event with a as item name; b is only printed.
     /// </summary>
-    public static void LogException(string a, bool b)
+    public static void LogException(string a, bool b = false)
     {
         print("Event Exception: "+a+","+b);
         LogEvent("Exception", a, 1);

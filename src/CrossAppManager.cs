@@ -16,6 +16,7 @@ public class CrossAppManager : MonoBehaviour
     public GameObject[] buttons;
 
     int actual;
+    int asked;
 
     bool[] s;
 
@@ -89,7 +90,7 @@ public class CrossAppManager : MonoBehaviour
 
     public void Yes()
     {
-        Application.OpenURL(links[actual]);
+        Application.OpenURL(links[asked]);
     }
 
     public void No()
@@ -102,6 +103,7 @@ public class CrossAppManager : MonoBehaviour
         this.t = Time.unscaledTime;
         buttons[actual].SetActive(false);
         s[actual] = false;
+        asked = actual;
 
         SecurePrefs.instance.disableUpload();
         SecurePrefs.instance.set("CrossApp" + actual, 1);

@@ -7,6 +7,7 @@ public class MapValues : MonoBehaviour {
 	public int dungeonLevel;
 	public int price;
 	public int minRank;
+	public bool isPVP;
 
 	[System.NonSerialized]
 	public bool isLocked = true;

@@ -168,6 +168,7 @@ public class MonsterAttrs : SaveLoad {
 			// ranks must have an entry for every rank used.
 			MonsterRankAttrs rank = attrsi0.ranks[m.rank];
 			m.startValue = Mathf.FloorToInt((Mathf.Lerp(attrsi0.value, attrsi1.value, t) + rank.addValue + m.addValue) * 1.25f * m.awardFactor);
+			m.value = m.startValue;
 		}
 	}
 

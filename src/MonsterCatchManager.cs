@@ -85,7 +85,7 @@ public class MonsterCatchManager : MonoBehaviour
     {
         if (screen.activeSelf)
         {
-            Player.instance.mp = player.mpBar.value;
+            if (replay == null) Player.instance.mp = player.mpBar.value;
 
             if (end)
             {

@@ -57,6 +57,7 @@ public class MultiplayerBattleManager : UnityEngine.MonoBehaviour, RealTimeMulti
 
     void Awake() {
         instance = this;
+        Invoke("getInvitations", 1);
     }
 
     void Update() {

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System;
-using StoresAPI;
 using UnityEngine;
 using SmartLocalization;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using Newtonsoft.Json;
-using SimpleJSON;
 
 /// <summary>
 /// Arena generator that marks tiles as normal or event ground and places up to maxSkulls skulls
@@ -28,6 +26,7 @@ public class PVPArena : MonsterJumpGenerator {
     }
 
     private void OnEnable() {
+        instance = this;
         skulls.Clear();
     }
 

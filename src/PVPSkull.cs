@@ -1,6 +1,4 @@
 using System; 
-using ArmoryScript; 
-using StoresAPI; 
 using UnityEngine; 
 using UnityEngine.UI;
  

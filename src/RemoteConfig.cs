@@ -88,7 +88,7 @@ public class RemoteConfig : MonoBehaviour
         return n;
         
     }
-    public bool getBool(string key, bool n)
+    public bool getBool(string key, bool n = false)
     {
         try
         {

@@ -1,4 +1,3 @@
-using MapBuilders;
 using UnityEngine;
 using UnityEngine.UI;
 

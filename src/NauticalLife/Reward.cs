@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace NauticalLife {
+namespace MedievalLife {
 	/// <summary>
 	/// Displays one mission reward; build must run before the view is shown, since every icon's
 	/// visibility is set only there.

@@ -1,0 +1,4 @@
+public enum Element
+{
+    None = 0, Fire, Water, Earth, Thunder
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ElementAttrs
+{
+    public Element element;
+    public Sprite sprite;
+}

@@ -1,0 +1,10 @@
+public enum ItemType
+{
+	Object,
+	Bait,
+	Potion,
+	Powerup,
+	Drop,
+	HuntCabin,
+	Pet
+}

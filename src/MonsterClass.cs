@@ -1,0 +1,6 @@
+public enum MonsterClass
+{
+	Normal,
+	Special,
+	Boss
+}

@@ -1,0 +1,6 @@
+public enum MonsterSection
+{
+	Land,
+	Aquatic,
+	Dungeon
+}

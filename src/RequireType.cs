@@ -1,0 +1,10 @@
+public enum RequireType
+{
+    Monster,
+    MonsterSize,
+    Boss,
+    Item,
+    AllRarity,
+    OneOfEach,
+    Weapon
+}

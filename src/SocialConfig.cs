@@ -1,0 +1,7 @@
+/// <summary>
+/// Online settings read from Config in the database.
+/// </summary>
+public class SocialConfig
+{
+    public int pvpFilter;
+}

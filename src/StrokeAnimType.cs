@@ -1,0 +1,4 @@
+public enum StrokeAnimType
+{
+    None = 0, Slash, Blunt, Bite, Claw
+}

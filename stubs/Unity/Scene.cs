@@ -1,0 +1,120 @@
+// Stand-in for the Unity engine (UnityEngine.SceneManagement, AsyncOperation, UnityEngine.Analytics): scenes are built by actions registered under their names.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; private set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation = true;
+        public int priority;
+        public event Action<AsyncOperation> completed;
+        internal void Done()
+        {
+            isDone = true;
+            progress = 1;
+            completed?.Invoke(this);
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal readonly int handle;
+        internal Scene(int handle) { this.handle = handle; }
+        public string name => handle < 0 ? "DontDestroyOnLoad" : SceneManager.names[handle];
+        public bool IsValid() => true;
+    }
+
+    public static class SceneManager
+    {
+        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly List<(AsyncOperation op, string name, LoadSceneMode mode)> ops = new List<(AsyncOperation, string, LoadSceneMode)>();
+        internal static readonly List<string> names = new List<string> { "" };
+        internal static int active;
+
+        // Stand-in-only: build makes the scene's objects; their Awake and OnEnable run once it returns.
+        public static void Register(string name, Action build) => scenes[name] = build;
+
+        public static Scene GetActiveScene() => new Scene(active);
+
+        // Progress rises over a few frames to 0.9, waits there for allowSceneActivation, then the scene loads.
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            if (!scenes.ContainsKey(sceneName))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
+            var op = new AsyncOperation();
+            ops.Add((op, sceneName, mode));
+            return op;
+        }
+
+        // Loads at once (Unity waits for the next frame).
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            if (scenes.ContainsKey(sceneName)) Load(sceneName, mode);
+            else Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+        }
+
+        internal static void Tick()
+        {
+            foreach (var o in ops.ToArray())
+            {
+                if (o.op.progress < .9f) o.op.progress = Mathf.Min(.9f, o.op.progress + .3f);
+                else if (o.op.allowSceneActivation)
+                {
+                    ops.Remove(o);
+                    Load(o.name, o.mode);
+                    o.op.Done();
+                }
+            }
+        }
+
+        static void Load(string name, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+                foreach (var g in Engine.objects.ToArray())
+                    if (!g.destroyed && g.transform.parent is null && g.sc >= 0 && !g.asset) Engine.DestroyNow(g);
+            names.Add(name);
+            active = names.Count - 1;
+            Engine.loading++;
+            try { scenes[name](); }
+            finally { Engine.loading--; }
+            foreach (var g in Engine.objects.ToArray())
+                if (!g.destroyed && g.transform.parent is null && g.sc == active) Engine.Sync(g);
+        }
+
+        internal static void Reset()
+        {
+            scenes.Clear();
+            ops.Clear();
+            names.Clear();
+            names.Add("");
+            active = 0;
+        }
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+    // Unity Analytics has no service here: events are only logged.
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName) => CustomEvent(customEventName, null);
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            Debug.Log("Analytics " + customEventName + (eventData == null ? "" : " " + string.Join(", ", eventData)));
+            return AnalyticsResult.Ok;
+        }
+    }
+}
