@@ -94,7 +94,11 @@ public static class GameScene
         var C = Go("Canvas");
 
         // ---- managers ----
-        Add<SecurePrefs>("SecurePrefs", M);
+        var secure = Add<SecurePrefs>("SecurePrefs", M);
+        // The sample player has saved 1,000 gold and 20 gems (a new player has none).
+        secure.disableUpload();
+        if (!secure.hasKey("money")) { secure.set("money", 1000); secure.set("premium_money", 20); }
+        secure.enableUpload();
         var social = Add<MultiplayerSocial>("Social", M);
         var globals = Add<Globals>("Globals", M);
         globals.tutorialOff = true;
@@ -150,7 +154,8 @@ public static class GameScene
         var sk = Add<Skins>("Skins", M);
         sk.skins = skins.Select((n, i) => new Skin { name = n, id = i, sprite = Spr("skin_" + n), moneyType = i == 3 ? 2 : 1, value = i < 2 ? 0 : i == 2 ? 30 : 20 }).ToArray();
         var sp = Add<Spells>("Spells", M);
-        sp.spells = spells.Select(x => new Spell { name = x.n, effect = x.e, levels = Enumerable.Range(0, 3).Select(k => new SpellLevel {
+        // A new player knows and has equipped every spell but Leech.
+        sp.spells = spells.Select(x => new Spell { name = x.n, effect = x.e, level = x.e == EffectType.Drain ? -1 : 0, equiped = x.e != EffectType.Drain, levels = Enumerable.Range(0, 3).Select(k => new SpellLevel {
             effectLevel = k, minRank = 2 * k, points = k + 1, mana = 3 + k }).ToArray() }).ToArray();
         var stars = Add<Stars>("Stars", M);
         stars.ranks = new[] { 10, 20, 40, 60, 90, 130, 180, 240, 300, 400 }.Select(n => new Rank { maxStars = n }).ToArray();
@@ -185,9 +190,9 @@ public static class GameScene
         var ts = Add<TileSize>("TileSize", W);
         ts.p0 = Go("P0", ts);
         ts.pw = Go("PW", ts);
-        ts.pw.transform.localPosition = new Vector3(-32, -16);
+        ts.pw.transform.localPosition = new Vector3(-32, 16);
         ts.ph = Go("PH", ts);
-        ts.ph.transform.localPosition = new Vector3(32, -16);
+        ts.ph.transform.localPosition = new Vector3(-32, -16);
         TileSize.Update(ts);
 
         var floorNames = new List<string>();
@@ -224,8 +229,8 @@ public static class GameScene
             gen.interval = 3;
             if (gen is PVPArena a)
             {
-                a.pvpRed = Tile("Tiles/PVP", null, 1, 1);
-                a.pvpGold = Tile("Tiles/PVP-Event", null, 1, 1);
+                a.pvpRed = Tile("Tiles/PVP", "PVP", 1, 1);
+                a.pvpGold = Tile("Tiles/PVP-Event", "PVP-Event", 1, 1);
                 a.skull = Tile("Tiles/Skull", "skull", 1, 1);
                 var skull = a.skull.gameObject.AddComponent<PVPSkull>();
                 skull.sprite = Go("Sprite", skull);
@@ -276,9 +281,8 @@ public static class GameScene
 
         // ---- screens ----
         var top = Add<AutoList>("Top", C).gameObject;
-        var gold = Add<Money>("Gold", top);
-        gold.start = 1000;
-        Add<PremiumMoney>("Gems", top).start = 20;
+        Add<Money>("Gold", top);
+        Add<PremiumMoney>("Gems", top);
         Add<PVPMoney>("PVPCoins", top);
         var nick = Add<NickNameManager>("Nick", top);
         nick.view = Go("View", nick, false);
@@ -298,7 +302,11 @@ public static class GameScene
         cross.showDuration = 10;
         cross.links = new[] { "https://apps.example/castle-builder", "https://apps.example/sea-hunter" };
         cross.buttons = new[] { Go("App0", cross), Go("App1", cross) };
-        foreach (var (b, i) in cross.buttons.Select((b, i) => (b, i))) b.AddComponent<CrossAppButton>().link = cross.links[i];
+        foreach (var (b, i) in cross.buttons.Select((b, i) => (b, i)))
+        {
+            b.AddComponent<CrossAppButton>().link = cross.links[i];
+            Txt("Text", b, "cross_app_" + i);
+        }
         Add<ComingSoon>("ComingSoon", main);
         var socialButtons = Add<SocialButtonsManager>("Social", main);
         socialButtons.menus = new[] { Go("Battle", socialButtons, false), Go("Records", socialButtons, false) };
@@ -330,8 +338,8 @@ public static class GameScene
         castleMenu.itemsList.names = castleObjects.Append("HuntCabin").ToArray();
         castleMenu.itemsList.itemBase = Add<DropItem>("Template", castleMenu.itemsList, false);
         castleMenu.castlesView = Go("CastlesView", castleView, false);
-        List(Go("Castles", castleMenu.castlesView), Template<CastleSelectItem>("CastleSelect"), castles.Select(x => x.n));
-        List(Go("Pets", castleView), Template<DragonSelectItem>("DragonSelect"), pets);
+        Dyn<CastleSelectItem>(Go("Castles", castleMenu.castlesView), castles.Select(x => x.n));
+        Dyn<DragonSelectItem>(Go("Pets", castleView), pets);
 
         var shop = Add<ShopMenuManager>("Shop", menus, false);
         var item = Template<Item>("Item", typeof(LockedView), typeof(BlackWhiteGroup));
@@ -360,7 +368,10 @@ public static class GameScene
         Add<ResetElementItem>("ResetElement", gems).value = 20;
 
         var armory = Add<SpellsScreen>("Armory", menus, false);
-        List(Scroll("Spells", armory), Template<SpellItem>("Spell", typeof(BlackWhiteGroup)), spells.Select(x => x.n));
+        var spell = Template<SpellItem>("Spell", typeof(BlackWhiteGroup));
+        (spell.image = Add<Image>("Image", spell)).color = Color.red;
+        (spell.learnedColor, spell.notLearnedColor, spell.validColor, spell.invalidColor) = (Color.white, Color.gray, Color.green, Color.red);
+        List(Scroll("Spells", armory), spell, spells.Select(x => x.n));
         var weaponsScroll = Scroll("Weapons", armory);
         for (int i = 0; i < 3; i++)
         {
@@ -399,14 +410,15 @@ public static class GameScene
         map.cabinsView = Go("CabinsView", map, false);
         List(Scroll("Cabins", map.cabinsView), Template<Item>("MapCabin", typeof(LockedView), typeof(BlackWhiteGroup), typeof(HuntCabinItem)), new[] { "HuntCabin" });
         map.weaponsView = Go("WeaponsView", map, false);
-        List(Scroll("Weapons", map.weaponsView), Template<WeaponSelectItem>("WeaponSelect"), weapons.weapons.Select(w => w.name));
+        Dyn<WeaponSelectItem>(Scroll("Weapons", map.weaponsView).gameObject, weapons.weapons.Select(w => w.name));
         map.baitsView = Go("BaitsView", map, false);
-        List(Scroll("Baits", map.baitsView), Template<BaitUseItem>("BaitUse"), baits);
+        Dyn<BaitUseItem>(Scroll("Baits", map.baitsView).gameObject, baits);
         map.dropsView = Go("DropsView", map, false);
-        List(Scroll("Drops", map.dropsView), Template<DropItem>("Drop"), drops);
+        Dyn<DropItem>(Scroll("Drops", map.dropsView).gameObject, drops);
         map.mapNameView = Go("Name", map);
         map.mapNameText = Txt("Text", map.mapNameView);
         map.pvpView = Go("PVP", map);
+        map.gameObject.AddComponent<CastleScreenManager>().clickLayer = ~0;
         bait.view = Go("Potions", map);
         bait.counterBase = Template<PotionCounter>("PotionCounter");
 
@@ -424,7 +436,10 @@ public static class GameScene
             p.view = Go("View", p);
             Add<Button>("Button", p.view);
         }
-        List(Go("Spells", bs), Template<SpellBattleItem>("SpellBattle", typeof(Button)), spells.Select(x => x.n));
+        var spellList = Add<DynamicList>("Spells", bs);
+        spellList.names = spells.Select(x => x.n).ToArray();
+        spellList.itemBase = Add<SpellBattleItem>("Template", spellList, false);
+        spellList.itemBase.gameObject.AddComponent<Button>();
         battle.win = Go("Win", bs, false);
         battle.winText = Txt("Text", battle.win);
         battle.loose = Go("Lose", bs, false);
@@ -457,8 +472,14 @@ public static class GameScene
         daily.rewards = "coins=500, gems=5, xp=20, Bait=3, LifePotion=2, coins=2000, gems=20";
 
         var affinity = Holder<AffinityManager>("Affinity", C);
-        foreach (var n in elements) Add<AffinitySelectItem>(n, affinity.screen).element = Enum.Parse<Element>(n);
-        Holder<MonsterFoundManager>("MonsterFound", C);
+        foreach (var n in elements)
+        {
+            var a = Add<AffinitySelectItem>(n, affinity.screen);
+            a.element = Enum.Parse<Element>(n);
+            Txt("Text", a, n);
+        }
+        var found = Holder<MonsterFoundManager>("MonsterFound", C);
+        Add<Button>("Close", found.screen).onClick.AddListener(() => found.screen.SetActive(false));
         var classView = Holder<ClassViewManager>("ClassView", C);
         classView.fillBar = Go("Bar", Go("XP", classView.screen)).transform as RectTransform;
         classView.fillBar.gameObject.AddComponent<LayoutElement>();
@@ -469,6 +490,7 @@ public static class GameScene
         mission.dialog.text = Txt("Text", mission.dialog);
         mission.dialog.requireBase = Add<MissionRequire>("Require", Go("Requires", mission.dialog), false);
         mission.dialog.monsterBase = Add<MissionMonster>("Monster", Go("Monsters", mission.dialog), false);
+        Add<Button>("Close", mission.screen).onClick.AddListener(MissionScreen.hide);
         var notices = Add<NoticeList>("Notices", C);
         notices.view = notices.transform;
         notices.baseItem = Go("Notice", notices, false);
@@ -500,6 +522,9 @@ public static class GameScene
         FirebaseRemoteConfig.SetServerValue("enable_ads", "true");
         FirebaseRemoteConfig.SetServerValue("rewarded_video", "3");
         FirebaseRemoteConfig.SetServerValue("rewarded_video_special", "10");
+        // Prices: a castle's and an item's, and the gem price factor and discount of the pets.
+        foreach (var (k, v) in new[] { ("castle_Fortress_value", "80"), ("item_Griffin_value", "2000"), ("category_Pet_factor", "1.5"), ("category_Pet_off", "0.2") })
+            FirebaseRemoteConfig.SetServerValue(k, v);
         var db = FirebaseDatabase.DefaultInstance.RootReference;
         db.Child("Config/PvP_filter").SetValueAsync(3);
         db.Child("MaxBattleVersion").SetValueAsync(1);
@@ -648,6 +673,14 @@ public static class GameScene
         gen.group = at.transform;
         gen.names = names.ToArray();
         gen.multiple = 3;
+    }
+
+    // A DynamicList on at: one copy of its inactive child template per name, the visible ones shown.
+    static void Dyn<T>(GameObject at, IEnumerable<string> names) where T : BaseItem
+    {
+        var d = at.AddComponent<DynamicList>();
+        d.names = names.ToArray();
+        d.itemBase = Add<T>("Template", d, false);
     }
 
     // A tile object prefab: one facing with its sprite, a label and a collider for clicks.

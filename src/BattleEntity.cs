@@ -23,6 +23,7 @@ public class BattleEntity : MonoBehaviour
     private BattleEntityInfo info;
     private bool showMP;
     private float animEnd;
+    private bool turn;
     private List<EffectSnapshot> effects = new List<EffectSnapshot>();
 
     /// <summary>
@@ -61,6 +62,7 @@ public class BattleEntity : MonoBehaviour
 
     public void setTurn(bool turn)
     {
+        this.turn = turn;
         turnView.SetActive(turn);
     }
 
@@ -188,10 +190,10 @@ public class BattleEntity : MonoBehaviour
         float effectDamage = attrs.getDamage(effect);
         float physical = pd + (attrs.isPhysicalDamage(effect.e) ? effectDamage : 0);
         float magic = attrs.isPhysicalDamage(effect.e) ? 0 : effectDamage;
-        float total = physical * (1 - sum(s => attrs.getDefence(s))) + magic * (1 - sum(s => attrs.getMagicDefence(s)));
+        float total = physical * Mathf.Max(0, 1 - sum(s => attrs.getDefence(s))) + magic * Mathf.Max(0, 1 - sum(s => attrs.getMagicDefence(s)));
         total *= 1 + sum(s => attrs.getWeakness(s));
 
-        int n = Mathf.Min(Mathf.Max(0, Mathf.RoundToInt(total)), hpBar.value);
+        int n = Mathf.Min(Mathf.RoundToInt(total), hpBar.value);
         hpBar.value -= n;
         anim();
         return n;
@@ -236,10 +238,14 @@ public class BattleEntity : MonoBehaviour
     }
 
     /// <summary>
-    /// Poison, burn and thunder in force hurt once a turn.
+    /// Poison, burn and thunder in force hurt as this side's turn starts.
     /// </summary>
     public void damageTurn()
     {
+        if (!turn)
+        {
+            return;
+        }
         int n = Mathf.RoundToInt(sum(s => EffectTypesAttrs.instance.getPoisonDamage(s)));
         if (n > 0)
         {
@@ -248,8 +254,15 @@ public class BattleEntity : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Effects count this side's own turns, so a shield lasts through the opponent's turn.
+    /// </summary>
     public void nextTurn()
     {
+        if (!turn)
+        {
+            return;
+        }
         for (int i = 0; i < effects.Count; i++)
         {
             EffectSnapshot s = effects[i];

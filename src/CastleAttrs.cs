@@ -70,7 +70,7 @@ public class CastleAttrs : SaveLoad {
 		loaded = true;
 		for(int i = 0; i < castlesAttrs.Length; i++) {
 			// Any stored value other than 1 reads as locked.
-			castlesAttrs[i].avalible = (SecurePrefs.instance.getInt("castle" + i + ".a=", 0) == 1 ? true : false); 
+			castlesAttrs[i].avalible = (SecurePrefs.instance.getInt("castle" + i + ".a=", i == 0 ? 1 : 0) == 1 ? true : false); 
 		}
 	}
 

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A list of items by name, copied from the inactive itemBase beside them, that shows only the
-/// entries visible now (e.g. items owned).
+/// A list of entries by name, copies of the inactive itemBase under this object in BaseItem
+/// order, that shows only the entries visible now (e.g. items owned).
 /// </summary>
 public class DynamicList : MonoBehaviour
 {
@@ -16,10 +16,16 @@ public class DynamicList : MonoBehaviour
     {
         foreach (string n in names)
         {
-            BaseItem b = Instantiate(itemBase, itemBase.transform.parent);
+            BaseItem b = Instantiate(itemBase, transform);
             b.name = n;
             items.Add(b);
         }
+        items.Sort();
+        for (int i = 0; i < items.Count; i++)
+        {
+            items[i].transform.SetSiblingIndex(i);
+        }
+        Update();
     }
 
     void Update()

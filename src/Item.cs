@@ -59,7 +59,7 @@ public class Item : BaseItem {
     }
     // Limit message only for items with a rank limit; otherwise just the failure sound.
     if(!item.canAdd(1)) {
-      if(item.rankLimit != null) {
+      if(item.rankLimit != null && item.rankLimit.Length > 0) {
         MsgManager.show(TextLang.get("item_limit_reached"));
       } else {
         Sounds.PlayBuySellFailed();

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The maps, each a scene object holding its MapValues, layers and generator; only the current
-/// one is shown while the map screen is open. Keeps the outdoor light in step with the time of day.
+/// one is shown, and no castle, while the map screen is open. Keeps the outdoor light in step
+/// with the time of day.
 /// </summary>
 public class Maps : SaveLoad
 {
@@ -44,6 +45,10 @@ public class Maps : SaveLoad
 
     public void showMap()
     {
+        foreach (Castle c in Globals.castles.castles)
+        {
+            c.gameObject.SetActive(false);
+        }
         foreach (MapValues m in maps)
         {
             m.gameObject.SetActive(m == map);

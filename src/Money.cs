@@ -3,18 +3,18 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Gold: a balance with a cap, shown in text; reached is the highest balance held.
+/// Gold: a balance with a cap, shown in text; reached is the highest balance held. PremiumMoney
+/// (gems) is the same balance under its own keys and logs.
 /// </summary>
 public class Money : SaveLoad
 {
 	public Text text;
 	public ValueChangeAnim valuechange;
 	public int max = 999999999;
-	public int start;
 
 	int _money;
 	int lastMoney = -1;
-	int reached;
+	protected int reached;
 
 	static Money p;
 	bool loaded;
@@ -25,13 +25,18 @@ public class Money : SaveLoad
 		}
 		set {
 			if (value < 0 || value > max) {
-				Analytics.LogException("Inconsistent data, coins count out of range!", false);
+				Analytics.LogException("Inconsistent data, " + key() + " count out of range!", false);
 				_money = 0;
 			} else {
 				_money = value;
 			}
 			reached = Mathf.Max(reached, _money);
 		}
+	}
+
+	protected virtual void Awake()
+	{
+		p = this;
 	}
 
 	public override void Update()
@@ -50,20 +55,12 @@ public class Money : SaveLoad
 
 	public static void add(int total)
 	{
-		if (p.money + total > p.max) return;
-		p.valuechange.Animate(total, null);
-		p.money += total;
-		Analytics.logEarnCoins(total);
-		p.save();
-		PlayerPrefs.Save();
+		p.earn(total);
 	}
 
 	public static void remove(int total, Transform from, string name)
 	{
-		if (p.money - total < 0) return;
-		p.valuechange.Animate(-total, from);
-		p.money -= total;
-		Analytics.logSpentCoins(name, total);
+		p.spend(total, from, name);
 	}
 
 	public static bool canAdd(int total)
@@ -81,23 +78,51 @@ public class Money : SaveLoad
 		return p.reached;
 	}
 
-	void Awake()
+	protected void earn(int total)
 	{
-		p = this;
-		money = start;
+		if (money + total > max) return;
+		valuechange.Animate(total, null);
+		money += total;
+		logEarn(total);
+		save();
+		PlayerPrefs.Save();
+	}
+
+	protected void spend(int total, Transform from, string name)
+	{
+		if (money - total < 0) return;
+		valuechange.Animate(-total, from);
+		money -= total;
+		logSpent(name, total);
+	}
+
+	protected virtual string key()
+	{
+		return "money";
+	}
+
+	protected virtual void logEarn(int total)
+	{
+		Analytics.logEarnCoins(total);
+	}
+
+	protected virtual void logSpent(string name, int total)
+	{
+		Analytics.logSpentCoins(name, total);
 	}
 
 	public override void save()
 	{
 		if (!loaded) return;
-		SecurePrefs.instance.set("money", money);
-		SecurePrefs.instance.set("money_reached", reached);
+		SecurePrefs.instance.set(key(), money);
+		SecurePrefs.instance.set(key() + "_reached", reached);
 	}
 
 	public override void load()
 	{
 		loaded = true;
-		reached = SecurePrefs.instance.getInt("money_reached", 0);
-		money = SecurePrefs.instance.getInt("money", start);
+		reached = SecurePrefs.instance.getInt(key() + "_reached", 0);
+		// If no key is stored, the current balance is kept.
+		money = SecurePrefs.instance.getInt(key(), money);
 	}
 }

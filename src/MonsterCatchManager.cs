@@ -1015,7 +1015,7 @@ public class MonsterCatchManager : MonoBehaviour
         {
             if (isWin)
             {
-                if (monsterValues != null && monster.battleMonsterSize.size > monsterValues.sizeRecord)
+                if (monsterValues != null && !special && !monsterValues.boss && monster.battleMonsterSize.size > monsterValues.sizeRecord)
                 {
                     this.record.SetActive(true);
                 }

@@ -1,97 +1,57 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 /// <summary>
-/// Gems: a balance with a cap, shown in text; reached is the highest balance held.
+/// Gems: Money's balance with its own cap, keys and logs.
 /// </summary>
-public class PremiumMoney : SaveLoad
+public class PremiumMoney : Money
 {
-	public Text text;
-	public ValueChangeAnim valuechange;
-	public int max = 99999;
-	public int start;
-
-	int _money;
-	int lastMoney = -1;
-	int reached;
-
 	static PremiumMoney p;
-	bool loaded;
 
-	public int money {
-		get {
-			return _money;
-		}
-		set {
-			if (value < 0 || value > max) {
-				Analytics.LogException("Inconsistent data, gems count out of range!", false);
-				_money = 0;
-			} else {
-				_money = value;
-			}
-			reached = Mathf.Max(reached, _money);
-		}
+	public PremiumMoney()
+	{
+		max = 99999;
 	}
 
-	public override void Update()
+	protected override void Awake()
 	{
-		base.Update();
-		if (lastMoney != money) {
-			text.text = Money.getFormated(money);
-			lastMoney = money;
-		}
+		p = this;
 	}
 
-	public static void add(int total)
+	public new static void add(int total)
 	{
-		if (p.money + total > p.max) return;
-		p.valuechange.Animate(total, null);
-		p.money += total;
-		Analytics.logEarnGems(total);
-		p.save();
-		PlayerPrefs.Save();
+		p.earn(total);
 	}
 
 	public static void remove(int total, string name)
 	{
-		if (p.money - total < 0) return;
-		p.valuechange.Animate(-total, null);
-		p.money -= total;
-		Analytics.logSpentGems(name, total);
+		p.spend(total, null, name);
 	}
 
-	public static bool canAdd(int total)
+	public new static bool canAdd(int total)
 	{
 		return (p.money + total <= p.max);
 	}
 
-	public static bool canRemove(int total)
+	public new static bool canRemove(int total)
 	{
 		return (p.money - total >= 0);
 	}
 
-	public static int getReached()
+	public new static int getReached()
 	{
 		return p.reached;
 	}
 
-	void Awake()
+	protected override string key()
 	{
-		p = this;
-		money = start;
+		return "premium_money";
 	}
 
-	public override void save()
+	protected override void logEarn(int total)
 	{
-		if (!loaded) return;
-		SecurePrefs.instance.set("premium_money", money);
-		SecurePrefs.instance.set("premium_money_reached", reached);
+		Analytics.logEarnGems(total);
 	}
 
-	public override void load()
+	protected override void logSpent(string name, int total)
 	{
-		loaded = true;
-		reached = SecurePrefs.instance.getInt("premium_money_reached", 0);
-		money = SecurePrefs.instance.getInt("premium_money", start);
+		Analytics.logSpentGems(name, total);
 	}
 }

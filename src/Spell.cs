@@ -9,11 +9,9 @@ public class Spell
     public SpellLevel[] levels;
 
     /// <summary>
-    /// -1 means not learned.
+    /// -1 means not learned; the scene's values are a new player's.
     /// </summary>
-    [NonSerialized]
     public int level = -1;
-    [NonSerialized]
     public bool equiped;
 
     /// <summary>

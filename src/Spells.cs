@@ -46,8 +46,8 @@ public class Spells : SaveLoad
     {
         foreach (Spell s in spells)
         {
-            s.level = SecurePrefs.instance.getInt("spell-" + s.name + ".l", -1);
-            s.equiped = SecurePrefs.instance.getInt("spell-" + s.name + ".e", 0) == 1;
+            s.level = SecurePrefs.instance.getInt("spell-" + s.name + ".l", s.level);
+            s.equiped = SecurePrefs.instance.getInt("spell-" + s.name + ".e", s.equiped ? 1 : 0) == 1;
         }
         loaded = true;
     }

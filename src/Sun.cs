@@ -16,6 +16,11 @@ public static class Sun
 
     public static void apply()
     {
+        // Globals' forceTime 1 or 2 holds the light at day or night.
+        if (Globals.get().forceTime == 1 || Globals.get().forceTime == 2)
+        {
+            return;
+        }
         bool night = mode == 0 && TimeSystem.isNight();
         Shader.SetGlobalColor("_LightColor", night ? Color.Lerp(Color.black, Color.white, 0.25f) : Color.white);
         Shader.SetGlobalFloat("_Night", night ? 1 : 0);

@@ -21,7 +21,6 @@ namespace Firebase.Database
     {
         internal readonly string[] path;
         internal DatabaseReference(string[] p) { path = p; }
-        public string Key => path.LastOrDefault();
         public DatabaseReference Child(string p) => new DatabaseReference(path.Concat(Tree.Split(p)).ToArray());
         public DatabaseReference Push() => Child(Tree.PushKey());
 
@@ -33,11 +32,12 @@ namespace Firebase.Database
 
         public FrameTask<DataSnapshot> GetValueAsync() => FrameTask.Done(Tree.Snap(path));
 
-        // Runs once, on the value as it is now; a Success result is written.
+        // Runs once, on the value as it is now, and writes the result.
         public FrameTask<DataSnapshot> RunTransaction(Func<MutableData, TransactionResult> f)
         {
             var box = new[] { Tree.Copy(Tree.Get(Tree.root, path)) };
-            if (f(new MutableData(box, new string[0])).data != null) Tree.Set(path, box[0]);
+            f(new MutableData(box, new string[0]));
+            Tree.Set(path, box[0]);
             return FrameTask.Done(Tree.Snap(path));
         }
 
@@ -61,16 +61,12 @@ namespace Firebase.Database
     public class DataSnapshot
     {
         readonly object v;
-        internal DataSnapshot(string key, object value) { Key = key; v = value; }
-        public string Key { get; }
+        internal DataSnapshot(object value) { v = value; }
         // A string, long, double or bool, or a Dictionary<string, object> of the children; null when nothing is there.
         public object Value => Tree.Copy(v);
-        public bool Exists => v != null;
         public long ChildrenCount => (v as Dictionary<string, object>)?.Count ?? 0;
-        public bool HasChild(string p) => Child(p).Exists;
-        public DataSnapshot Child(string p) { var s = Tree.Split(p); return new DataSnapshot(s.LastOrDefault() ?? Key, Tree.Get(v, s)); }
-        public IEnumerable<DataSnapshot> Children => ((v as Dictionary<string, object>) ?? new Dictionary<string, object>())
-            .OrderBy(e => Tree.KeyValue(e.Key), Comparer<object>.Create(Tree.Cmp)).Select(e => new DataSnapshot(e.Key, e.Value));
+        public bool HasChild(string p) => Child(p).v != null;
+        public DataSnapshot Child(string p) => new DataSnapshot(Tree.Get(v, Tree.Split(p)));
     }
 
     public class MutableData
@@ -79,14 +75,12 @@ namespace Firebase.Database
         readonly string[] path;
         internal MutableData(object[] b, string[] p) { box = b; path = p; }
         public MutableData Child(string p) => new MutableData(box, path.Concat(Tree.Split(p)).ToArray());
-        public object Value { get => Tree.Copy(Tree.Get(box[0], path)); set => box[0] = Tree.With(box[0], path, 0, Tree.Norm(value)); }
+        public object Value { set => box[0] = Tree.With(box[0], path, 0, Tree.Norm(value)); }
     }
 
     public class TransactionResult
     {
-        internal MutableData data;
-        public static TransactionResult Success(MutableData d) => new TransactionResult { data = d };
-        public static TransactionResult Abort() => new TransactionResult();
+        public static TransactionResult Success(MutableData d) => new TransactionResult();
     }
 
     // The tree: null, a leaf (string, long, double, bool) or a Dictionary<string, object> with no empty children.
@@ -99,7 +93,7 @@ namespace Firebase.Database
         static Tree() { Engine.OnReset += () => { root = null; listeners.Clear(); pushes = 0; }; }
 
         internal static string[] Split(string p) => p.Split('/', StringSplitOptions.RemoveEmptyEntries);
-        internal static DataSnapshot Snap(string[] p) => new DataSnapshot(p.LastOrDefault(), Copy(Get(root, p)));
+        internal static DataSnapshot Snap(string[] p) => new DataSnapshot(Copy(Get(root, p)));
         internal static void Fire(Listener l, DataSnapshot s) { if (listeners.Contains(l)) l.h(l.sender, new ValueChangedEventArgs(s)); }
 
         // 20 characters of an ordered alphabet over a counter: unique, and later keys sort after earlier ones.
@@ -186,7 +180,7 @@ namespace Firebase.Database
             return Rank(a) == 3 ? Convert.ToDouble(a).CompareTo(Convert.ToDouble(b)) : 0;
         }
 
-        // A REST read: "<path>.json" and the query (orderBy, equalTo, startAt, endAt, limitToFirst, limitToLast, each
+        // A REST read: "<path>.json" and the query (orderBy, equalTo, startAt, endAt, limitToLast, each
         // value JSON-encoded); answers the JSON text. A malformed query throws.
         internal static string Rest(string path, string query)
         {
@@ -197,12 +191,11 @@ namespace Firebase.Database
             if (!q.TryGetValue("orderBy", out var by)) return Json(v);
             var d = v as Dictionary<string, object> ?? new Dictionary<string, object>();
             string o = (string)by;
-            var kids = d.Select(e => (k: e.Key, s: o == "$key" ? KeyValue(e.Key) : o == "$value" ? e.Value : Get(e.Value, Split(o)))).ToList();
+            var kids = d.Select(e => (k: e.Key, s: Get(e.Value, Split(o)))).ToList();
             kids.Sort((a, b) => Cmp(a.s, b.s) != 0 ? Cmp(a.s, b.s) : Cmp(KeyValue(a.k), KeyValue(b.k)));
             if (q.TryGetValue("equalTo", out var eq)) kids.RemoveAll(c => Cmp(c.s, eq) != 0);
             if (q.TryGetValue("startAt", out var st)) kids.RemoveAll(c => Cmp(c.s, st) < 0);
             if (q.TryGetValue("endAt", out var en)) kids.RemoveAll(c => Cmp(c.s, en) > 0);
-            if (q.TryGetValue("limitToFirst", out var f)) kids = kids.Take((int)(long)f).ToList();
             if (q.TryGetValue("limitToLast", out var l)) kids = kids.Skip(Math.Max(0, kids.Count - (int)(long)l)).ToList();
             return Json(kids.ToDictionary(c => c.k, c => d[c.k]));
         }

@@ -33,13 +33,12 @@ namespace GooglePlayGames
         public static string name = "Opponent";
         // What the game sent to the opponent, oldest first.
         public static readonly List<byte[]> outbox = new List<byte[]>();
-        // Variant and exclusive bitmask of the last quick game or invitation screen.
+        // Variant of the last quick game or invitation screen.
         public static uint variant;
-        public static ulong exclusiveBitmask;
         // Every score reported, as (leaderboard, score).
         public static readonly List<KeyValuePair<string, long>> scores = new List<KeyValuePair<string, long>>();
 
-        static TestPeer() { Engine.OnReset += () => { room = null; invitations.Clear(); invited = 0; name = "Opponent"; outbox.Clear(); variant = 0; exclusiveBitmask = 0; scores.Clear(); }; }
+        static TestPeer() { Engine.OnReset += () => { room = null; invitations.Clear(); invited = 0; name = "Opponent"; outbox.Clear(); variant = 0; scores.Clear(); }; }
 
         // An invitation from inviterName, pending until the game accepts or declines it.
         public static void Invite(string inviterName) { invited++; invitations.Add(new Invitation(new Participant(inviterName, "p_2"), "invitation_" + invited)); }
@@ -116,7 +115,6 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, ulong exclusiveBitmask, RealTimeMultiplayerListener listener)
         {
             TestPeer.variant = variant;
-            TestPeer.exclusiveBitmask = exclusiveBitmask;
             TestPeer.Open(TestPeer.name, listener);
         }
 

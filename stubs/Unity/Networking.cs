@@ -9,11 +9,7 @@ namespace UnityEngine.Networking
         public string text { get; internal set; }
     }
 
-    public class UnityWebRequestAsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-        public bool isDone => webRequest.isDone;
-    }
+    public class UnityWebRequestAsyncOperation { }
 
     public class UnityWebRequest
     {
@@ -36,7 +32,7 @@ namespace UnityEngine.Networking
                 try { downloadHandler.text = Firebase.Database.Tree.Rest(m.Groups[1].Value, m.Groups[2].Value); }
                 catch (Exception) { isHttpError = true; error = "HTTP/1.1 400 Bad Request"; downloadHandler.text = "{\"error\":\"bad request\"}"; }
             isDone = true;
-            return new UnityWebRequestAsyncOperation { webRequest = this };
+            return new UnityWebRequestAsyncOperation();
         }
     }
 }
