@@ -705,8 +705,7 @@ public class MonsterCatchManager : MonoBehaviour
         actions.Enqueue(action);
 
         // The action is flipped only after it is queued locally, so the copy sent to the other
-        // player sees itself as the opposite side. It still has to be the same object here, since
-        // the flip happens after Enqueue.
+        // player sees itself as the opposite side.
         action.isSelf = !action.isSelf;
 
         //Multiplayer action

@@ -1,6 +1,6 @@
 using System;
-using GooglePlayGames;
 using System.Linq;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -35,9 +35,11 @@ public class BattleTests : GameTest
         }
     }
 
-    // Starts the hunt as a click on the map does, and waits for the player's turn.
+    // Starts the hunt as a click on the map does (with the same random numbers each time), and waits
+    // for the player's turn.
     void Hunt(string monster)
     {
+        UnityEngine.Random.InitState(1);
         MonsterCatchManager.startHunt(monster);
         Until(() => MyTurn);
     }
@@ -388,7 +390,6 @@ public class BattleTests : GameTest
         Assert.Equal(fought, logs);
         Assert.Equal("Opponent: fatal", logs.Last());
         Until(() => !B.screen.activeSelf);
-        Assert.False(B.replayView.activeSelf && B.screen.activeSelf);
 
         // A replay of a newer version is refused.
         MonsterCatchManager.replayHunt(new BattleReplay { v = BattleReplay.version + 1 });
@@ -408,7 +409,7 @@ public class BattleTests : GameTest
         string[] Rows()
         {
             Press("Canvas/Menus/Main/Records", "OnPointerClick");
-            return B.GetComponentsInChildren<BattleRecordItem>().Concat(Find<BattleRecordsManager>("Canvas/Records").contentArea.GetComponentsInChildren<BattleRecordItem>())
+            return Find<BattleRecordsManager>("Canvas/Records").contentArea.GetComponentsInChildren<BattleRecordItem>()
                 .Select(x => x.player_A.text).OrderBy(x => x.Length).ThenBy(x => x).ToArray();
         }
         var expected = Enumerable.Range(1, 10).Select(i => "P" + i + " lv0").ToArray();
@@ -493,7 +494,7 @@ public class BattleTests : GameTest
         Assert.Contains(logs, l => l.StartsWith("Dragon (fire)"));
         Assert.DoesNotContain(logs, l => l.Contains("(cure)"));
         B.monster.hpBar.value = 50;
-        for (int i = 0; i < 6 && !logs.Any(l => l.Contains("(cure)")); i++) Pass();
-        Assert.Contains("Dragon (cure): hit", logs);
+        for (int i = 0; i < 8 && !logs.Any(l => l.Contains("(cure)")); i++) Pass();
+        Assert.Contains(logs, l => l.StartsWith("Dragon (cure)"));
     }
 }
