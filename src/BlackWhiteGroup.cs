@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,12 +7,10 @@ using UnityEngine.UI;
 /// </summary>
 public class BlackWhiteGroup : MonoBehaviour
 {
-	[NonSerialized]
-	Dictionary<Image, Color> colors;
+	Dictionary<Image, Color> colors = new Dictionary<Image, Color>();
 
 	public void set()
 	{
-		if (colors == null) colors = new Dictionary<Image, Color>();
 		foreach (Image i in GetComponentsInChildren<Image>(true)) {
 			if (colors.ContainsKey(i)) continue;
 			Color c = i.color;
@@ -27,7 +24,6 @@ public class BlackWhiteGroup : MonoBehaviour
 
 	public void reset()
 	{
-		if (colors == null) return;
 		foreach (KeyValuePair<Image, Color> c in colors) {
 			c.Key.color = c.Value;
 		}

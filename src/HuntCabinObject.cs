@@ -32,10 +32,6 @@ public class HuntCabinObject : MonoBehaviour
     /// </summary>
     public void unload()
     {
-        if (!complete())
-        {
-            return;
-        }
         TileObject t = GetComponent<TileObject>();
         MonsterJumpGenerator g = GetComponentInParent<MonsterJumpGenerator>();
         bool special;

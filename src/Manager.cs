@@ -63,7 +63,7 @@ public class Manager : MonoBehaviour
     {
         ItemAttrs item = ItemsAttrs.get(name);
         TileMapLayer[] layers = GetComponentsInChildren<TileMapLayer>();
-        if (item.count <= 0 || item.layer >= layers.Length)
+        if (item.count <= 0)
         {
             return;
         }

@@ -12,13 +12,10 @@ public class SimpleMapLayer : MapLayer
         foreach (TileObject o in GetComponentsInChildren<TileObject>(true))
         {
             Vector2Int t = tileMap.pointToTile(o.getOriginPos());
-            if (t.x >= 0 && t.x < tileMap.lines && t.y >= 0 && t.y < tileMap.cols)
-            {
-                o.map = this;
-                o.i = t.x;
-                o.j = t.y;
-                map[t.x, t.y] = o;
-            }
+            o.map = this;
+            o.i = t.x;
+            o.j = t.y;
+            map[t.x, t.y] = o;
         }
     }
 }

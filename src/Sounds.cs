@@ -14,11 +14,11 @@ public class Sounds : MonoBehaviour
 
 	public static void PlayBuySellSucess()
 	{
-		if (s != null && s.buySellSucess != null) s.buySellSucess.Play();
+		s.buySellSucess.Play();
 	}
 
 	public static void PlayBuySellFailed()
 	{
-		if (s != null && s.buySellFailed != null) s.buySellFailed.Play();
+		s.buySellFailed.Play();
 	}
 }

@@ -1,4 +1,4 @@
 public enum StrokeAnimType
 {
-    None = 0, Slash, Blunt, Bite, Claw
+    None = 0, Slash
 }

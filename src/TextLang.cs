@@ -15,7 +15,7 @@ public class TextLang : MonoBehaviour
 	public static string get(string key)
 	{
 		string s;
-		return key != null && texts.TryGetValue(key, out s) ? s : key;
+		return texts.TryGetValue(key, out s) ? s : key;
 	}
 
 	/// <summary>

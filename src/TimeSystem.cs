@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class TimeSystem
 {
-    public static float dayDuration = 600;
+    static float dayDuration = 600;
 
     static float offset;
 

@@ -317,7 +317,7 @@ public class BattleTests : GameTest
     [Fact]
     public void ActionsInfosAndReplaysComeBackFromBytes()
     {
-        var a = new BattleAction { isSelf = true, selfName = "Ann", pd = 7, type = 4, strokeAnim = StrokeAnimType.Claw, power = 2,
+        var a = new BattleAction { isSelf = true, selfName = "Ann", pd = 7, type = 4, strokeAnim = StrokeAnimType.Slash, power = 2,
             effect = Fx(EffectType.Poison, 1.5f, 3, 2, 4), effectName = "poison", mp = 3 };
         Assert.Equal(a, BattleAction.deserialize(a.serialize()));
         var p = new BattleEntityInfo { playerName = "Ann", level = 3, playerSkin = 2, e = Element.Earth, maxHP = 170, maxMP = 13, mp = 9, barSpeedFactor = 1.5f, rnd = .25f };

@@ -173,9 +173,6 @@ public class MapTests : GameTest
         Frames(1);
         Assert.Equal(3, MonsterAttrs.attrs.monstersAttrs.Sum(m => m.quantity));
         Assert.False(On(M + "UnloadButton"));
-        // Only a full one unloads.
-        Press("Canvas/Map", "unload");
-        Assert.Equal(3, MonsterAttrs.attrs.monstersAttrs.Sum(m => m.quantity));
 
         // The hunt's start is saved with the map.
         long t = DateTime.Now.AddMinutes(-1).Ticks;

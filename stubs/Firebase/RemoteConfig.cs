@@ -8,14 +8,14 @@ using UnityEngine;
 namespace Firebase.RemoteConfig
 {
     public enum LastFetchStatus { Success, Failure, Pending }
-    public enum FetchFailureReason { Invalid, Throttled, Error }
+    public enum FetchFailureReason { Throttled, Error }
 
     public class ConfigInfo
     {
         public DateTime FetchTime { get; internal set; }
         public LastFetchStatus LastFetchStatus { get; internal set; } = LastFetchStatus.Pending;
-        public FetchFailureReason LastFetchFailureReason { get; internal set; }
-        public DateTime ThrottledEndTime { get; internal set; }
+        public FetchFailureReason LastFetchFailureReason { get; }
+        public DateTime ThrottledEndTime { get; }
     }
 
     // A key with no value has no text: reading it throws FormatException, as a failed parse does.

@@ -18,11 +18,7 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; internal set; }
-        public double Amount { get; internal set; }
-    }
+    public class Reward : EventArgs { }
 
     public class RewardBasedVideoAd
     {
@@ -45,7 +41,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Engine.Post(() =>
             {
-                OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
                 Engine.Post(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
             });
         }

@@ -17,14 +17,13 @@ namespace UnityEngine
         static readonly List<Coroutine> cos = new List<Coroutine>();
         static readonly List<Inv> invs = new List<Inv>();
         static readonly List<Object> pending = new List<Object>();
-        static readonly List<(double at, Object o)> later = new List<(double, Object)>();
         static readonly Queue<Action> posts = new Queue<Action>();
         internal static int loading;
         static bool inFrame;
 
         public static event Action OnReset;
 
-        class Inv { public MonoBehaviour b; public string m; public double at; public float rate; public int frame; public bool dead; }
+        class Inv { public MonoBehaviour b; public string m; public double at; public int frame; public bool dead; }
 
         // One frame: time, posted actions, scene loading, Start, Update, Invoke, coroutines, LateUpdate,
         // end-of-frame coroutines, then the pending Destroys. Game exceptions reach the caller.
@@ -60,15 +59,14 @@ namespace UnityEngine
                 foreach (var i in invs.ToArray())
                 {
                     if (i.dead || Time.frameCount <= i.frame || Time.t + 1e-6 < i.at) continue;
-                    if (i.rate > 0 && !i.b.destroyed) i.at += i.rate;
-                    else { i.dead = true; invs.Remove(i); }
+                    i.dead = true;
+                    invs.Remove(i);
                     if (!i.b.destroyed && !Call(i.b, i.m)) Debug.LogError("Trying to Invoke method: " + i.b.GetType().Name + "." + i.m + " couldn't be called.");
                 }
                 foreach (var c in cos.ToArray()) if (!c.done && !c.eof && Ready(c)) Step(c);
                 foreach (var b in bs) if (b.live && b.started) Call(b, "LateUpdate");
                 foreach (var c in cos.ToArray()) if (!c.done && c.eof && c.frame <= Time.frameCount) Step(c);
                 cos.RemoveAll(c => c.done);
-                foreach (var l in later.ToArray()) if (Time.t + 1e-6 >= l.at) { later.Remove(l); pending.Add(l.o); }
                 while (pending.Count > 0)
                 {
                     var a = pending.ToArray();
@@ -88,7 +86,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
-            objects.Clear(); behaviours.Clear(); cos.Clear(); invs.Clear(); pending.Clear(); later.Clear();
+            objects.Clear(); behaviours.Clear(); cos.Clear(); invs.Clear(); pending.Clear();
             lock (posts) posts.Clear();
             loading = 0;
             inFrame = false;
@@ -98,9 +96,6 @@ namespace UnityEngine
             Resources.reg.Clear();
             SceneManager.Reset();
             Shader.globals.Clear();
-            Input.touchCount = 0;
-            Input.mousePosition = Vector3.zero;
-            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             OnReset?.Invoke();
         }
 
@@ -156,10 +151,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object o, float t)
+        internal static void Destroy(Object o)
         {
-            if (o is null) return;
-            if (t > 0) later.Add((Time.t + t, o)); else pending.Add(o);
+            if (!(o is null)) pending.Add(o);
         }
 
         internal static void DestroyNow(Object o)
@@ -228,7 +222,7 @@ namespace UnityEngine
         {
             var m = Pick(target.GetType(), name, v);
             if (m == null) return false;
-            if (Run(target, m, v) is IEnumerator e && target is MonoBehaviour b) StartCo(b, e, name);
+            if (Run(target, m, v) is IEnumerator e && target is MonoBehaviour b) StartCo(b, e);
             return true;
         }
 
@@ -241,14 +235,14 @@ namespace UnityEngine
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour b, string m, float t, float rate) =>
-            invs.Add(new Inv { b = b, m = m, at = Time.t + t, rate = rate, frame = Time.frameCount });
+        internal static void AddInvoke(MonoBehaviour b, string m, float t) =>
+            invs.Add(new Inv { b = b, m = m, at = Time.t + t, frame = Time.frameCount });
 
         internal static bool Invoking(MonoBehaviour b, string m, bool cancel)
         {
             bool r = false;
             foreach (var i in invs.ToArray())
-                if (ReferenceEquals(i.b, b) && (m == null || i.m == m))
+                if (ReferenceEquals(i.b, b) && i.m == m)
                 {
                     r = true;
                     if (cancel) { i.dead = true; invs.Remove(i); }
@@ -257,14 +251,14 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCo(MonoBehaviour b, IEnumerator e, string name)
+        internal static Coroutine StartCo(MonoBehaviour b, IEnumerator e)
         {
             if (!b.go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { b = b, root = e, nm = name };
+            var c = new Coroutine { b = b, root = e };
             c.st.Push(e);
             cos.Add(c);
             Step(c);
@@ -281,8 +275,7 @@ namespace UnityEngine
             switch (c.wait)
             {
                 case Coroutine k: return k.done;
-                case AsyncOperation a: return a.isDone;
-                default: return Time.frameCount >= c.frame && Time.t + 1e-6 >= c.until;
+                default: return Time.frameCount >= c.frame;
             }
         }
 
@@ -291,7 +284,6 @@ namespace UnityEngine
         {
             c.wait = null;
             c.eof = false;
-            c.until = 0;
             while (!c.done)
             {
                 var e = c.st.Peek();
@@ -312,8 +304,7 @@ namespace UnityEngine
                 if (y is Coroutine k && k.done) continue;
                 c.wait = y;
                 c.frame = Time.frameCount + 1;
-                if (y is WaitForSeconds s) c.until = Time.t + s.s;
-                else if (y is WaitForEndOfFrame) { c.eof = true; if (inFrame) c.frame--; }
+                if (y is WaitForEndOfFrame) { c.eof = true; if (inFrame) c.frame--; }
                 return;
             }
         }
@@ -321,16 +312,8 @@ namespace UnityEngine
         // ---- Instantiate ----
         static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
-        internal static Object Clone(Object o, Transform parent, bool stay, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object o, Transform parent)
         {
-            if (o is Material mat) return new Material(mat) { name = o.name + "(Clone)" };
-            if (!(o is GameObject) && !(o is Component))
-            {
-                var x = (Object)memberwise.Invoke(o, null);
-                x.id = Object.NewId();
-                x.name = o.name + "(Clone)";
-                return x;
-            }
             var src = o as GameObject ?? ((Component)o).go;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var g = Copy(src, map);
@@ -338,17 +321,12 @@ namespace UnityEngine
             foreach (var kv in map.ToArray())
                 if (kv.Key is Component c && !(c is Transform)) Fields(c, kv.Value, c.GetType(), map, 0);
             var t = g.transform;
-            if (parent is null || stay) { t.lp = src.transform.position; t.lr = src.transform.rotation; }
-            if (!(parent is null))
+            if (parent is null) t.lp = src.transform.position;
+            else
             {
-                Vector3 wp = t.lp;
-                Quaternion wr = t.lr;
                 t.p = parent;
                 parent.kids.Add(t);
-                if (stay) { t.position = wp; t.rotation = wr; }
             }
-            if (pos.HasValue) t.position = pos.Value;
-            if (rot.HasValue) t.rotation = rot.Value;
             Sync(g);
             return o is GameObject ? g : map[o];
         }
@@ -359,8 +337,8 @@ namespace UnityEngine
             RectTransform a = (RectTransform)s.transform, b = (RectTransform)g.transform;
             map[s] = g;
             map[a] = b;
-            b.lp = a.lp; b.ls = a.ls; b.lr = a.lr;
-            b.sizeDelta = a.sizeDelta; b.pivot = a.pivot; b.anchorMin = a.anchorMin; b.anchorMax = a.anchorMax;
+            b.lp = a.lp; b.ls = a.ls;
+            b.sizeDelta = a.sizeDelta; b.pivot = a.pivot;
             foreach (var c in s.comps)
                 if (!(c is Transform))
                 {

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): time, logging, saved preferences, resources, platform, and the plain graphics, audio and 2D physics objects.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -16,10 +15,8 @@ namespace UnityEngine
         internal static double t, ut;
         const float step = 1f / 30f;
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = .02f;
         public static float deltaTime { get; private set; } = step;
         public static float unscaledDeltaTime => step;
-        public static float time => (float)t;
         public static float unscaledTime => (float)ut;
         public static float realtimeSinceStartup => (float)ut;
         public static int frameCount { get; private set; }
@@ -30,41 +27,33 @@ namespace UnityEngine
     // Logs go to standard error, so standard output stays the game's.
     public static class Debug
     {
-        public static void Log(object message, Object context = null) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message, Object context = null) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogError(object message, Object context = null) => Console.Error.WriteLine("Error: " + message);
-        public static void LogException(Exception exception, Object context = null) => Console.Error.WriteLine(exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void Log(object message) => Console.Error.WriteLine(message);
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
+        public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
     }
 
     // Values live in memory; Save() writes them to the file named by UNITY_PLAYERPREFS
     // (default "playerprefs.txt"), which is read back at first use.
     public static class PlayerPrefs
     {
-        internal static Dictionary<string, object> prefs;
+        internal static Dictionary<string, string> prefs;
         static string Path => Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") is string p && p != "" ? p : "playerprefs.txt";
-        static Dictionary<string, object> P
+        static Dictionary<string, string> P
         {
             get
             {
                 if (prefs != null) return prefs;
-                prefs = new Dictionary<string, object>();
+                prefs = new Dictionary<string, string>();
                 if (File.Exists(Path))
                     foreach (var line in File.ReadAllLines(Path))
                     {
                         var f = line.Split('\t');
-                        if (f.Length != 3) continue;
-                        string k = Unescape(f[1]), v = Unescape(f[2]);
-                        prefs[k] = f[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : f[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                        if (f.Length == 3) prefs[Unescape(f[1])] = Unescape(f[2]);
                     }
                 return prefs;
             }
         }
-        public static int GetInt(string key, int defaultValue = 0) => P.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => P.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => P.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static void SetInt(string key, int value) => P[key] = value;
-        public static void SetFloat(string key, float value) => P[key] = value;
+        public static string GetString(string key, string defaultValue = "") => P.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) => P[key] = value;
         public static bool HasKey(string key) => P.ContainsKey(key);
         public static void DeleteKey(string key) => P.Remove(key);
@@ -73,8 +62,7 @@ namespace UnityEngine
         {
             var b = new StringBuilder();
             foreach (var kv in P)
-                b.Append(kv.Value is int ? "i" : kv.Value is float ? "f" : "s").Append('\t').Append(Escape(kv.Key)).Append('\t')
-                 .Append(Escape(kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture))).Append('\n');
+                b.Append("s\t").Append(Escape(kv.Key)).Append('\t').Append(Escape(kv.Value)).Append('\n');
             File.WriteAllText(Path, b.ToString());
         }
         // Backslash, and every character outside printable ASCII as \uXXXX: any string round-trips.
@@ -112,47 +100,40 @@ namespace UnityEngine
             foreach (var b in g.GetComponentsInChildren<MonoBehaviour>(true)) { b.live = false; Engine.StopCo(b, c => true); }
         }
         public static Object Load(string path) => reg.TryGetValue(path, out var o) && o ? o : null;
-        public static Object Load(string path, Type type) => Of(Load(path), type);
         public static T Load<T>(string path) where T : Object => (T)Of(Load(path), typeof(T));
         public static Object[] LoadAll(string path) => reg.Where(kv => kv.Value && (kv.Key == path || Dir(kv.Key) == path.TrimEnd('/'))).Select(kv => kv.Value).ToArray();
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path).Select(o => (T)Of(o, typeof(T))).Where(o => o != null).ToArray();
         public static AsyncOperation UnloadUnusedAssets() { var a = new AsyncOperation(); a.Done(); return a; }
         static string Dir(string p) => p.Contains('/') ? p.Substring(0, p.LastIndexOf('/')) : "";
         static Object Of(Object o, Type t) => t.IsInstanceOfType(o) ? o : o is GameObject g && typeof(Component).IsAssignableFrom(t) ? g.GetComponent(t) : null;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isPlaying => true;
         public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
-        public static void Quit() => Engine.Quit();
     }
 
     public static class Screen
     {
         public static int width = 1280, height = 720;
-        public static int sleepTimeout = SleepTimeout.SystemSetting;
+        public static int sleepTimeout;
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
-    // Keeps what is set (by the example or a test).
+    // No touch screen here.
     public static class Input
     {
-        public static int touchCount { get; set; }
-        public static Vector3 mousePosition { get; set; }
+        public static int touchCount { get; }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    // Nothing is drawn here, the cursor neither.
+    public enum CursorMode { Auto }
     public static class Cursor
     {
-        internal static Texture2D texture;
-        internal static Vector2 hotspot;
-        public static bool visible = true;
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { Cursor.texture = texture; Cursor.hotspot = hotspot; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public sealed class Shader : Object
@@ -169,27 +150,18 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-        public Material(Material source) { shader = source.shader; name = source.name; props = new Dictionary<string, object>(source.props); }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Material(Shader shader) { name = shader?.name ?? ""; }
+        public Material(Material source) { name = source.name; props = new Dictionary<string, object>(source.props); }
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : default;
         public void SetFloat(string name, float value) => props[name] = value;
         public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public bool HasProperty(string name) => props.ContainsKey(name);
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     // Pixels are kept (white when made); y = 0 is the bottom row.
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         Color[] px;
         int w, h;
@@ -200,12 +172,10 @@ namespace UnityEngine
             w = width; h = height; format = textureFormat;
             px = Enumerable.Repeat(Color.white, w * h).ToArray();
         }
-        public override int width { get => w; set { } }
-        public override int height { get => h; set { } }
+        public int width => w;
+        public int height => h;
         public Color GetPixel(int x, int y) => px[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = color; }
-        public Color[] GetPixels() => (Color[])px.Clone();
-        public void SetPixels(Color[] colors) => px = (Color[])colors.Clone();
         public void Apply() { }
         // Nothing is drawn here, so the screen reads back black.
         public void ReadPixels(Rect source, int destX, int destY)
@@ -254,8 +224,8 @@ namespace UnityEngine
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
         // pivot is given normalised (0..1) and kept in pixels, as Unity does.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
+            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = 100 };
     }
 
     public class Renderer : Component
@@ -263,10 +233,7 @@ namespace UnityEngine
         static Material defaultMaterial;
         Material shared = defaultMaterial ??= new Material(Shader.Find("Sprites/Default"));
         [NonSerialized] Material own;
-        public bool enabled = true;
         public int sortingLayerID, sortingOrder;
-        public string sortingLayerName { get => SortingLayer.IDToName(sortingLayerID); set => sortingLayerID = SortingLayer.NameToID(value); }
-        public Material sharedMaterial { get => shared; set => shared = value; }
         // Reading material gives this renderer its own copy.
         public Material material
         {
@@ -280,7 +247,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public override Bounds bounds
         {
             get
@@ -294,64 +260,31 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public float normalizedTime, length;
-        internal string state;
-        public bool IsName(string name) => state == name;
+        public float normalizedTime;
     }
 
-    // Keeps parameters; the current state's normalizedTime runs from the last Play or trigger, over
-    // `length` seconds (stand-in-only, 1 s by default).
+    // The current state's normalizedTime runs from the last trigger, over `length` seconds
+    // (stand-in-only, 1 s by default); a trigger takes effect at once, so there is none to reset.
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> par = new Dictionary<string, object>();
         [NonSerialized] double start = Time.t;
-        [NonSerialized] string state = "";
         public float speed = 1f, length = 1f;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; start = Time.t - normalizedTime * length / speed; }
-        public void SetTrigger(string name) { par[name] = true; start = Time.t; }
-        public void ResetTrigger(string name) => par[name] = false;
-        public void SetBool(string name, bool value) => par[name] = value;
-        public bool GetBool(string name) => par.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => par[name] = value;
-        public int GetInteger(string name) => par.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => par[name] = value;
-        public float GetFloat(string name) => par.TryGetValue(name, out var v) && v is float f ? f : 0;
+        public void SetTrigger(string name) { start = Time.t; }
+        public void ResetTrigger(string name) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo { normalizedTime = (float)((Time.t - start) * speed / length), length = length, state = state };
+            new AnimatorStateInfo { normalizedTime = (float)((Time.t - start) * speed / length) };
     }
 
-    public sealed class AudioClip : Object
-    {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length => frequency > 0 ? samples / (float)frequency : 0;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
-    }
-
-    // Plays for the clip's length (unscaled time), or until stopped when looping.
+    // Nothing is heard here.
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1, pitch = 1;
-        public bool loop, mute, playOnAwake = true;
-        [NonSerialized] bool playing;
-        [NonSerialized] double start;
-        public bool isPlaying => playing && !(clip is null) && (loop || (Time.ut - start) * pitch < clip.length);
-        public void Play() { playing = true; start = Time.ut; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
-        public void Stop() => playing = false;
-        public void Pause() => playing = false;
+        public void Play() { }
     }
 
     // Screen and world are the same plane here: the conversions keep x and y.
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
-        public float aspect => Screen.width / (float)Screen.height;
         public static Camera main
         {
             get
@@ -372,13 +305,11 @@ namespace UnityEngine
             if (!names.Contains(name)) names.Add(name);
             return names.IndexOf(name);
         }
-        public static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "";
     }
 
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
         public virtual Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.zero);
         public bool OverlapPoint(Vector2 point)
         {
@@ -406,13 +337,12 @@ namespace UnityEngine
     }
 
     // Obsolete loader, over the UnityWebRequest stand-in.
-    public class WWW : CustomYieldInstruction
+    public class WWW
     {
         readonly UnityWebRequest r;
         public WWW(string url) { r = UnityWebRequest.Get(url); r.SendWebRequest(); }
-        public override bool keepWaiting => !r.isDone;
-        public bool isDone => r.isDone;
+        // As a yield instruction does: true while it is still loading.
+        public bool MoveNext() => !r.isDone;
         public string error => r.error;
-        public string text => r.downloadHandler.text;
     }
 }

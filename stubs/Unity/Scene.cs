@@ -4,45 +4,29 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
-        public bool isDone { get; private set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation = true;
-        public int priority;
-        public event Action<AsyncOperation> completed;
         internal void Done()
         {
-            isDone = true;
             progress = 1;
-            completed?.Invoke(this);
         }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
-    public struct Scene
-    {
-        internal readonly int handle;
-        internal Scene(int handle) { this.handle = handle; }
-        public string name => handle < 0 ? "DontDestroyOnLoad" : SceneManager.names[handle];
-        public bool IsValid() => true;
-    }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static readonly List<(AsyncOperation op, string name, LoadSceneMode mode)> ops = new List<(AsyncOperation, string, LoadSceneMode)>();
-        internal static readonly List<string> names = new List<string> { "" };
+        static readonly List<(AsyncOperation op, string name)> ops = new List<(AsyncOperation, string)>();
         internal static int active;
 
         // Stand-in-only: build makes the scene's objects; their Awake and OnEnable run once it returns.
         public static void Register(string name, Action build) => scenes[name] = build;
-
-        public static Scene GetActiveScene() => new Scene(active);
 
         // Progress rises over a few frames to 0.9, waits there for allowSceneActivation, then the scene loads.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
@@ -53,15 +37,8 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             var op = new AsyncOperation();
-            ops.Add((op, sceneName, mode));
+            ops.Add((op, sceneName));
             return op;
-        }
-
-        // Loads at once (Unity waits for the next frame).
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            if (scenes.ContainsKey(sceneName)) Load(sceneName, mode);
-            else Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
         }
 
         internal static void Tick()
@@ -72,19 +49,17 @@ namespace UnityEngine.SceneManagement
                 else if (o.op.allowSceneActivation)
                 {
                     ops.Remove(o);
-                    Load(o.name, o.mode);
+                    Load(o.name);
                     o.op.Done();
                 }
             }
         }
 
-        static void Load(string name, LoadSceneMode mode)
+        static void Load(string name)
         {
-            if (mode == LoadSceneMode.Single)
-                foreach (var g in Engine.objects.ToArray())
-                    if (!g.destroyed && g.transform.parent is null && g.sc >= 0 && !g.asset) Engine.DestroyNow(g);
-            names.Add(name);
-            active = names.Count - 1;
+            foreach (var g in Engine.objects.ToArray())
+                if (!g.destroyed && g.transform.parent is null && !g.asset) Engine.DestroyNow(g);
+            active++;
             Engine.loading++;
             try { scenes[name](); }
             finally { Engine.loading--; }
@@ -96,8 +71,6 @@ namespace UnityEngine.SceneManagement
         {
             scenes.Clear();
             ops.Clear();
-            names.Clear();
-            names.Add("");
             active = 0;
         }
     }
@@ -105,7 +78,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     // Unity Analytics has no service here: events are only logged.
     public static class Analytics

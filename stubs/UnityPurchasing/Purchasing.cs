@@ -13,14 +13,13 @@ namespace UnityEngine.Purchasing.Extension
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable }
-    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum InitializationFailureReason { }
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum PurchaseProcessingResult { Complete }
 
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
