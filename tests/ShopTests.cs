@@ -321,7 +321,8 @@ public class ShopTests : GameTest
     {
         // The scene's server sets castle_Fortress_value 80, item_Griffin_value 2000, category_Pet_factor 1.5, category_Pet_off 0.2.
         FirebaseRemoteConfig.SetServerValue("item_Boost_off", "1");
-        RemoteConfig.instance.FetchDataAsync().Wait();
+        Engine.Post(() => RemoteConfig.instance.FetchDataAsync());
+        Frames(2);
         Globals.get().tutorialOff = false;
         const string Pets = "Canvas/Menus/Shop/Pets/";
         Go("2,5");
