@@ -529,6 +529,7 @@ public static class GameScene
         db.Child("Config/PvP_filter").SetValueAsync(3);
         db.Child("MaxBattleVersion").SetValueAsync(1);
         db.Child("BattleRecord/Enable").SetValueAsync(true);
+        db.Child("LastBattle").SetValueAsync(new Dictionary<string, object> { ["IsEvent"] = false, ["Player2"] = "Albert" });
         db.Child("BattleEvent").SetValueAsync(new Dictionary<string, object> {
             ["enable"] = true, ["days"] = 7, ["day_battles"] = 5, ["name"] = "Winter Cup", ["color"] = "#3366FF", ["rewards"] = 3,
             ["reward_0"] = new Dictionary<string, object> { ["points"] = 100, ["type"] = "gems", ["value"] = 10 },
