@@ -9,6 +9,7 @@ using Firebase.RemoteConfig;
 using Firebase.Storage;
 using MedievalLife;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -19,7 +20,6 @@ public static class GameScene
     static readonly Assembly game = typeof(Globals).Assembly;
     static readonly List<GameObject> roots = new List<GameObject>();
     static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
-    static GameObject cloudItem;
 
     // ---- sample content ----
     static readonly string[] castleObjects = { "Bench", "Statue", "Tree", "Banner", "Crown" };
@@ -366,12 +366,15 @@ public static class GameScene
         var points = Add<SkillPointsItem>("SkillPoints", gems);
         (points.value, points.points) = (5, 1);
         Add<ResetElementItem>("ResetElement", gems).value = 20;
+        Add<FreeItem>("Free", gems);
 
         var armory = Add<SpellsScreen>("Armory", menus, false);
         var spell = Template<SpellItem>("Spell", typeof(BlackWhiteGroup));
         (spell.image = Add<Image>("Image", spell)).color = Color.red;
         (spell.learnedColor, spell.notLearnedColor, spell.validColor, spell.invalidColor) = (Color.white, Color.gray, Color.green, Color.red);
         List(Scroll("Spells", armory), spell, spells.Select(x => x.n));
+        Add<Button>("Learn", armory).onClick.AddListener(armory.learn);
+        Add<Button>("Equip", armory).onClick.AddListener(armory.equip);
         var weaponsScroll = Scroll("Weapons", armory);
         for (int i = 0; i < 3; i++)
         {
@@ -434,12 +437,13 @@ public static class GameScene
             var p = Add<PowerupUseItem>(n, battle.powerups);
             p.name = n;
             p.view = Go("View", p);
-            Add<Button>("Button", p.view);
+            Add<Button>("Button", p.view).onClick.AddListener(p.use);
         }
         var spellList = Add<DynamicList>("Spells", bs);
         spellList.names = spells.Select(x => x.n).ToArray();
-        spellList.itemBase = Add<SpellBattleItem>("Template", spellList, false);
-        spellList.itemBase.gameObject.AddComponent<Button>();
+        var spellButton = Add<SpellBattleItem>("Template", spellList, false);
+        spellButton.gameObject.AddComponent<Button>().onClick.AddListener(spellButton.use);
+        spellList.itemBase = spellButton;
         battle.win = Go("Win", bs, false);
         battle.winText = Txt("Text", battle.win);
         battle.loose = Go("Lose", bs, false);
@@ -500,9 +504,17 @@ public static class GameScene
         Holder<CharapterScreen>("Charapter", C);
         social.nickScreen = Go("NickScreen", C, false);
         Txt("Text", social.nickScreen, "create_nickname");
+        var nickField = Add<InputField>("Name", social.nickScreen);
+        nickField.onEndEdit.AddListener(social.createPlayer);
+        nickField.onEndEdit.AddListener(_ => social.nickScreen.SetActive(false));
+        var cancelNick = Add<Button>("Cancel", social.nickScreen);
+        cancelNick.onClick.AddListener(social.cancelCreate);
+        cancelNick.onClick.AddListener(() => social.nickScreen.SetActive(false));
         social.playersScreen = Go("Players", C, false);
-        Go("List", social.playersScreen);
-        cloudItem = Template<DataCloudItem>("CloudItem").gameObject;
+        var search = social.playersScreen.AddComponent<PlayerSearch>();
+        search.field = Add<InputField>("Search", social.playersScreen);
+        search.list = Go("List", social.playersScreen).transform;
+        search.itemBase = Template<DataCloudItem>("CloudItem");
         var reward = Holder<RewardScreen>("Reward", C);
         reward.titleText = Txt("Title", reward.screen);
         reward.reward = Add<Reward>("Reward", reward.screen);
@@ -549,43 +561,63 @@ public static class GameScene
 
     // ---- what the example and the tests share ----
 
-    // Sends the message as a button would; a method whose other parameters have defaults is called with them.
-    public static void Press(string path, string method, object arg = null)
+    // Sends the message as a button would; a method whose other parameters have defaults is called with them,
+    // and a method that answers gives back its answer.
+    public static object Press(string path, string method, object arg = null)
     {
         NameItems();
         var g = GameObject.Find(path) ?? throw new ArgumentException("no active object " + path);
         var all = g.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(m => m.Name == method).Select(m => (c, m))).ToArray();
         bool Takes(MethodInfo m) => arg == null || m.GetParameters().Length > 0 && m.GetParameters()[0].ParameterType.IsInstanceOfType(arg);
-        if (all.Any(x => x.m.GetParameters().Length == 0 || x.m.GetParameters().Length == 1 && Takes(x.m))) { g.SendMessage(method, arg); return; }
         var (c, m) = all.FirstOrDefault(x => Takes(x.m) && x.m.GetParameters().Skip(arg == null ? 0 : 1).All(p => p.HasDefaultValue));
+        bool answers = m != null && m.ReturnType != typeof(void);
+        if (!answers && all.Any(x => x.m.GetParameters().Length == 0 || x.m.GetParameters().Length == 1 && Takes(x.m))) { g.SendMessage(method, arg); return null; }
         if (m == null) throw new ArgumentException("no method " + method + (arg == null ? "" : "(" + arg.GetType().Name + ")") + " on " + path);
-        m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Select((p, i) => i == 0 && arg != null ? arg : p.DefaultValue).ToArray(), null);
+        return m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Select((p, i) => i == 0 && arg != null ? arg : p.DefaultValue).ToArray(), null);
     }
 
-    // The players screen's search field: the players found fill its list, one row each, named by player.
-    public static void Search(string name)
+    // What the event system sends the object at path: a click at a screen point, a drag from one by a
+    // delta (begin, drag, end), or a scroll there by an amount.
+    public static void Pointer(string path, string gesture, float x, float y, float dx = 0, float dy = 0)
     {
-        var found = new List<PlayerInfo>();
-        MultiplayerSocial.instance.SearchPlayer(name, found, new bool[1]);
-        var list = MultiplayerSocial.instance.playersScreen.transform.Find("List");
-        while (list.childCount > 0) UnityEngine.Object.DestroyImmediate(list.GetChild(0).gameObject);
-        foreach (var p in found)
+        var e = new PointerEventData(null) { position = new Vector2(x, y) };
+        switch (gesture)
         {
-            var row = UnityEngine.Object.Instantiate(cloudItem, list);
-            row.name = p.name;
-            row.GetComponent<DataCloudItem>().build(p);
+            case "click": Press(path, "OnPointerClick", e); break;
+            case "drag":
+                Press(path, "OnBeginDrag", e);
+                e.position += e.delta = new Vector2(dx, dy);
+                Press(path, "OnDrag", e);
+                e.delta = Vector2.zero;
+                Press(path, "OnEndDrag", e);
+                break;
+            case "scroll": e.scrollDelta = new Vector2(0, dx); Press(path, "OnScroll", e); break;
+            default: throw new ArgumentException("unknown pointer gesture: " + gesture);
         }
     }
 
+    // Types the text into the input field at path and ends its edit, as the keyboard would.
+    public static void Type(string path, string text)
+    {
+        var f = (GameObject.Find(path) ?? throw new ArgumentException("no active object " + path)).GetComponent<InputField>()
+            ?? throw new ArgumentException("no input field at " + path);
+        f.text = text;
+        f.onEndEdit.Invoke(text);
+    }
+
     // List entries and placed objects made by the game are named by what they show (and where they are,
-    // e.g. "Bench@1,2"), so that a path reaches them.
+    // e.g. "Bench@1,2"), players' rows by player and records by place, so that a path reaches them.
     public static void NameItems()
     {
         foreach (var b in UnityEngine.Object.FindObjectsOfType<BaseItem>())
             if (!string.IsNullOrEmpty(b.name)) b.gameObject.name = b.name;
         foreach (var o in UnityEngine.Object.FindObjectsOfType<TileObject>())
             if (o.map != null && !string.IsNullOrEmpty(o.name)) o.gameObject.name = o.name + "@" + o.i + "," + o.j;
+        foreach (var d in UnityEngine.Object.FindObjectsOfType<DataCloudItem>()) d.gameObject.name = d.nameText.text;
+        foreach (var r in UnityEngine.Object.FindObjectsOfType<BattleRecordItem>())
+            for (int i = 0; i < r.transform.parent.childCount; i++)
+                if (r.transform.parent.GetChild(i) == r.transform) r.gameObject.name = "Record" + i;
     }
 
     // A start under Unity is a new process: the game's own statics start over from the values they had

@@ -15,8 +15,12 @@ static class Program
   press <object path> <method> [argument]   send the message to the object, as its button would
                                             (argument: a whole number, true/false, or text;
                                             a Button is clicked with the method OnPointerClick)
+                                            (a method that answers prints its answer)
   frames <n>                                run n frames (30 a second)
-  search <name>                             type a name into the players screen's search field
+  type <field path> <text>                  type the text into the input field and end its edit
+  pointer <object path> click <x> <y>       the pointer clicks the object at a screen point
+  pointer <object path> drag <x> <y> <dx> <dy>   drags from a screen point by a delta
+  pointer <object path> scroll <x> <y> <n>  scrolls by n at a screen point
   opponent start                            the Play Games opponent sends its battle info
   opponent attack <damage> [type]           the opponent hits (type 0 hit, 1 critical, 2 miss, 3 fatal)
   opponent pass                             the opponent ends its turn
@@ -50,9 +54,16 @@ static class Program
         switch (w.FirstOrDefault())
         {
             case null: case var c when c.StartsWith("#"): break;
-            case "press" when w.Length > 2: GameScene.Press(w[1], w[2], w.Length > 3 ? Arg(rest(3)) : null); break;
+            case "press" when w.Length > 2:
+                var answer = GameScene.Press(w[1], w[2], w.Length > 3 ? Arg(rest(3)) : null);
+                if (answer != null) Console.WriteLine(w[1] + " " + w[2] + ": " + answer);
+                break;
+            case "pointer" when w.Length > 4:
+                var v = w.Skip(3).Select(a => float.Parse(a, CultureInfo.InvariantCulture)).Concat(new float[2]).ToArray();
+                GameScene.Pointer(w[1], w[2], v[0], v[1], v[2], v[3]);
+                break;
             case "frames" when w.Length == 2: Engine.Frames(int.Parse(w[1])); break;
-            case "search" when w.Length > 1: GameScene.Search(rest(1)); break;
+            case "type" when w.Length > 2: GameScene.Type(w[1], rest(2)); break;
             case "opponent" when w.Length > 1: Opponent(w); break;
             case "server" when w.Length > 2: FirebaseDatabase.DefaultInstance.RootReference.Child(w[1]).SetValueAsync(Arg(rest(2))); break;
             case "help": Console.WriteLine(help); break;

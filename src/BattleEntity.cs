@@ -255,12 +255,15 @@ public class BattleEntity : MonoBehaviour
     }
 
     /// <summary>
-    /// Effects count this side's own turns, so a shield lasts through the opponent's turn.
+    /// Effects count this side's own turns: one is counted as its turn starts, and an effect whose
+    /// turns are all counted ends with that turn. So a shield lasts through the opponent's turn, and
+    /// a silence through this side's.
     /// </summary>
     public void nextTurn()
     {
         if (!turn)
         {
+            effects.RemoveAll(s => s.turns <= 0);
             return;
         }
         for (int i = 0; i < effects.Count; i++)
@@ -269,6 +272,5 @@ public class BattleEntity : MonoBehaviour
             s.turns--;
             effects[i] = s;
         }
-        effects.RemoveAll(s => s.turns <= 0);
     }
 }

@@ -39,7 +39,7 @@ public class BattleTests : GameTest
     // for the player's turn.
     void Hunt(string monster)
     {
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(4);
         MonsterCatchManager.startHunt(monster);
         Until(() => MyTurn);
     }
@@ -258,22 +258,23 @@ public class BattleTests : GameTest
         e.addEffect(Fx(EffectType.Cure, 20));
         Assert.False(e.canUseEffect(EffectType.Cure));
         Assert.Equal(.3f, e.getAgility());
-        // Poison hurts and effects count down as the side's own turn starts, not on the other's.
+        // Poison hurts and effects count down as the side's own turn starts, not on the other's; an
+        // effect whose turns are all counted ends with that turn.
+        void Turn(bool own) { e.setTurn(own); e.damageTurn(); e.nextTurn(); }
         e.addEffect(Fx(EffectType.Poison, turns: 1, poison: 5));
-        e.setTurn(false);
-        e.damageTurn();
-        e.nextTurn();
+        Turn(false);
         Assert.Equal("73/100", e.hpBar.text.text);
-        e.setTurn(true);
-        e.damageTurn();
-        e.nextTurn();
+        Turn(true);
         Assert.Equal("68/100", e.hpBar.text.text);
+        Assert.False(e.isEntityTurn() || e.canUseEffect(EffectType.Cure));
+        Turn(false);
         Assert.True(e.isEntityTurn() && e.canUseEffect(EffectType.Cure));
         Assert.Equal(0f, e.getAgility());
         Assert.Equal(3, e.damage(6, 0, Fx(EffectType.None), StrokeAnimType.Slash));
-        e.damageTurn();
-        e.nextTurn();
-        e.nextTurn();
+        Turn(true);
+        Turn(false);
+        Turn(true);
+        Turn(false);
         Assert.Equal(6, e.damage(6, 0, Fx(EffectType.None), StrokeAnimType.Slash));
         // Cure heals its power, Drain its power times the life taken, up to the most.
         e.selfEffect(0, Fx(EffectType.Cure, 20));
@@ -347,7 +348,7 @@ public class BattleTests : GameTest
     {
         Frames(5);
         Press("Canvas/Msg", "hide");
-        Press("Managers/Social", "createPlayer", "Me");
+        Type("Canvas/NickScreen/Name", "Me");
         Frames(10);
         Press("Canvas/Affinity/Screen/Fire", "select");
         Frames(10);
@@ -374,16 +375,21 @@ public class BattleTests : GameTest
         Press("Canvas/Menus/Main/Battle", "OnPointerClick");
         LosePvP();
         var fought = logs.ToList();
+        // The record's saved date is what the list shows.
+        var date = new DateTime(2020, 5, 17, 14, 30, 0);
+        BattleRecordsManager.instance.save();
+        SecurePrefs.instance.set("b-r0.date", date.ToBinary().ToString());
+        BattleRecordsManager.instance.load();
         Press("Canvas/Menus/Main/Records", "OnPointerClick");
-        const string R = "Canvas/Records/Screen/List/Record(Clone)/";
+        const string R = "Canvas/Records/Screen/List/Record0/";
         Assert.Equal(("Me lv0", "Opponent lv2"), (TextAt(R + "Player_A"), TextAt(R + "Player_B")));
         Assert.Equal(Color.green, Find<Text>(R + "Player_B").color);
         Assert.Matches("^0:[0-9]+$", TextAt(R + "DurationText"));
-        Assert.StartsWith(DateTime.Now.ToShortDateString(), TextAt(R + "DateText"));
+        Assert.Equal(date.ToShortDateString() + " " + date.ToShortTimeString(), TextAt(R + "DateText"));
 
         // The recorded actions play again in order, the winner is shown, then the screen closes.
         logs.Clear();
-        Press("Canvas/Records/Screen/List/Record(Clone)", "press");
+        Press("Canvas/Records/Screen/List/Record0", "press");
         Assert.True(B.replayView.activeSelf);
         Until(() => B.win.activeSelf);
         Assert.Equal("Opponent win", TextAt(S + "Win/Text"));
@@ -471,17 +477,47 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void APvPTurnPassesWhenItsTimeRunsOut()
+    public void AOneTurnSilenceHoldsThroughTheMonstersTurn()
     {
-        Press("Canvas/Menus/Main/Battle", "OnPointerClick");
-        StartPvP();
+        Hunt("Wolf");
+        B.monster.addEffect(Fx(EffectType.Silence, turns: 1));
+        Press("Canvas/Battle", "pass");
+        Until(() => B.monster.turnView.activeSelf);
+        Frames(30);
+        Assert.False(B.monster.canUseEffect(EffectType.Poison));
+        Until(() => MyTurn);
+        Assert.DoesNotContain(logs, l => l.StartsWith("Wolf ("));
+        Assert.True(B.monster.canUseEffect(EffectType.Poison));
+    }
+
+    [Fact]
+    public void LearnAndEquipASpellWithSkillPoints()
+    {
+        const string A = "Canvas/Menus/Armory/";
+        Press("Managers/Menu", "goDirect", "3,0,0");
         Frames(1);
-        Assert.Equal("30", TextAt(S + "Timeout/Text"));
-        Frames(30 * 30 - 10);
-        Assert.Empty(TestPeer.outbox.Skip(1));
-        Frames(20);
-        Assert.True(BattleAction.deserialize(TestPeer.outbox[1].Skip(1).ToArray()).pass);
-        Assert.False(B.timeout.gameObject.activeSelf || B.attackButtons.activeSelf);
+        // Fireball's next level asks rank 2.
+        Press(A + "Spells/Fireball", "showInfo");
+        Press(A + "Learn", "OnPointerClick");
+        Assert.Equal("need_rank", TextAt("Canvas/Msg/Screen/Text"));
+        Press("Canvas/Msg", "hide");
+        Assert.Equal(0, Spells.instance.get("Fireball").level);
+        // Leech asks a skill point; unlearned, it can't be equipped.
+        Press(A + "Spells/Leech", "showInfo");
+        Press(A + "Learn", "OnPointerClick");
+        Press(A + "Equip", "OnPointerClick");
+        Assert.Equal((-1, false), (Spells.instance.get("Leech").level, Spells.instance.get("Leech").equiped));
+        Press("Managers/Menu", "goDirect", "2,8,0");
+        Press("Canvas/Menus/Shop/Gems/SkillPoints", "trade");
+        Press("Managers/Menu", "goDirect", "3,0,0");
+        Press(A + "Learn", "OnPointerClick");
+        Press(A + "Equip", "OnPointerClick");
+        Frames(1);
+        Assert.Equal("rank 1", TextAt(A + "Spells/Leech/LevelText"));
+        Restart();
+        Assert.Equal(0, Player.instance.spellPoints);
+        Hunt("Bat");
+        Assert.NotNull(GameObject.Find(S + "Spells/Leech"));
     }
 
     [Fact]

@@ -29,6 +29,9 @@ public abstract class GameTest : IDisposable
 
     protected void Frames(int n) => Engine.Frames(n);
 
+    // Types into the input field at path and ends its edit, as the keyboard would.
+    protected void Type(string path, string text) => GameScene.Type(path, text);
+
     protected T Find<T>(string path)
     {
         GameScene.NameItems();

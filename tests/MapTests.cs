@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -136,12 +135,11 @@ public class MapTests : GameTest
         Assert.Equal(1, ItemsAttrs.get("Bait").count);
         Assert.Equal(1, ItemsAttrs.get("DayPotion").count);
 
-        // The night potion by day: night falls; its countdown ends and the day potion works.
-        ItemsAttrs.get("NightPotion").o.GetComponent<BaitValues>().duration = .01f;
+        // The night potion by day: night falls; its countdown (next to nothing) ends and the day potion works.
+        ItemsAttrs.get("NightPotion").o.GetComponent<BaitValues>().duration = 1e-9f;
         Press(M + "BaitsView/Baits/NightPotion", "use");
         Assert.True(TimeSystem.isNight());
         Assert.Equal(2, Find<Transform>(M + "Potions").childCount);
-        Thread.Sleep(30);
         Frames(1);
         Press("Canvas/Map", "selectBaits");
         Frames(1);

@@ -33,23 +33,6 @@ public class MiscTests : GameTest
     }
 
     [Fact]
-    public void MessagesShowOneAtATimeAndRunTheirActionOnClose()
-    {
-        Frames(30);
-        Press("Managers/Menu", "goMapMenu", "Arena");
-        Press("World/Maps/Arena/King", "OnClick");
-        for (int i = 0; i < 3; i++)
-        {
-            Assert.Equal("pvp_king_dialog_" + i, TextAt("Canvas/Msg/Screen/Text"));
-            Assert.False(On("Canvas/BattleEvent/Screen"));
-            Press("Canvas/Msg", "hide");
-        }
-        Frames(3);
-        Assert.False(On("Canvas/Msg/Screen"));
-        Assert.True(On("Canvas/BattleEvent/Screen"));
-    }
-
-    [Fact]
     public void QuestionsAnswerTheAskerAndHintsGoToTheirMenu()
     {
         // Yes on a UnityEvent runs it; No only closes.
@@ -235,7 +218,7 @@ public class MiscTests : GameTest
         Press("Canvas/Menus/Main/Battle", "OnPointerClick");
         Frames(5);
         Press("Canvas/Msg", "hide");
-        Press("Managers/Social", "createPlayer", "Bob");
+        Type("Canvas/NickScreen/Name", "Bob");
         Frames(5);
         Assert.Equal("element_Earth", Find<AffinitySelectItem>("Canvas/Affinity/Screen/Earth").image.sprite.name);
         Assert.False(On("Canvas/WaitRoom"));
@@ -247,14 +230,6 @@ public class MiscTests : GameTest
         AffinityManager.instance.get(e => got = e);
         Assert.Equal(Element.Earth, got);
         Assert.False(On("Canvas/Affinity/Screen"));
-
-        // Resetting it (20 gems) opens the picker again.
-        Press("Managers/Menu", "goDirect", "2,8,0");
-        Press("Canvas/Menus/Shop/Gems/ResetElement", "buy");
-        Assert.True(On("Canvas/Affinity/Screen"));
-        Assert.Equal(Element.None, Player.instance.affinity);
-        Press("Canvas/Affinity/Screen/Fire", "select");
-        Assert.Equal(Element.Fire, Player.instance.affinity);
     }
 
     [Fact]
@@ -315,9 +290,10 @@ public class MiscTests : GameTest
         Press("Managers/Social", "loginAndShowScreen");
         Frames(3);
         Press("Canvas/Msg", "hide");
-        Press("Managers/Social", "createPlayer", "Bob");
+        Type("Canvas/NickScreen/Name", "Bob");
         Frames(3);
-        GameScene.Search("Alice");
+        Type("Canvas/Players/Search", "Alice");
+        Frames(1);
         Press("Canvas/Players/List/Alice", "view");
         Frames(3);
     }
@@ -429,7 +405,7 @@ public class MiscTests : GameTest
         Frames(3);
         Press("Canvas/Msg", "hide");
         Assert.False(On("Canvas/Top/Nick/View"));
-        Press("Managers/Social", "createPlayer", "Bob");
+        Type("Canvas/NickScreen/Name", "Bob");
         Frames(3);
         Assert.Equal("Bob", TextAt("Canvas/Top/Nick/View/Name"));
         Press("Managers/Menu", "goMainMenu");

@@ -1,4 +1,4 @@
-// Online play (issue 5): sign-in and nickname, visiting players, cloud save, battle events, PvP battles,
+// Online play: sign-in and nickname, visiting players, cloud save, battle events, PvP battles,
 // world records and the server's listeners, against the Firebase and Play Games stand-ins.
 using System;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ public class OnlineTests : GameTest
         Press("Managers/Social", "loginAndShowScreen");
         Frames(3);
         Press("Canvas/Msg", "hide");
-        Press("Managers/Social", "createPlayer", "Bob");
+        Type("Canvas/NickScreen/Name", "Bob");
         Frames(3);
     }
 
@@ -75,7 +75,8 @@ public class OnlineTests : GameTest
         Assert.Equal("social_desc", TextAt("Canvas/Msg/Screen/Text"));
         Press("Canvas/Msg", "hide");
         Assert.True(Shown("Canvas/NickScreen"));
-        Press("Managers/Social", "createPlayer", "Bob");
+        Type("Canvas/NickScreen/Name", "Bob");
+        Assert.False(Shown("Canvas/NickScreen"));
         Frames(3);
         Assert.Equal("Bob", TextAt("Canvas/Top/Nick/View/Name"));
         Assert.True(Shown("Canvas/Players"));
@@ -98,7 +99,8 @@ public class OnlineTests : GameTest
         Press("Managers/Social", "loginAndShowScreen");
         Frames(3);
         Press("Canvas/Msg", "hide");
-        Press("Managers/Social", "cancelCreate");
+        Press("Canvas/NickScreen/Cancel", "OnPointerClick");
+        Assert.False(Shown("Canvas/NickScreen"));
         Frames(3);
         Assert.False(Shown("Canvas/Players"));
         Assert.Null(Get("Users/anonymous-1"));
@@ -111,16 +113,18 @@ public class OnlineTests : GameTest
     public void FindsPlayersByNameAndVisitsOneWithoutTouchingOwnData()
     {
         SignIn();
-        var found = new List<PlayerInfo>();
-        MultiplayerSocial.instance.SearchPlayer("Al", found, new bool[1]);
-        Assert.Empty(found);
-        GameScene.Search("aLB");
+        Type("Canvas/Players/Search", "aLB");
+        Frames(1);
         Assert.Equal("Albert", TextAt("Canvas/Players/List/Albert/NameText"));
         Assert.False(Shown("Canvas/Players/List/Alice"));
+        Type("Canvas/Players/Search", "Al");
+        Frames(1);
+        Assert.False(Shown("Canvas/Players/List/Albert"));
         Press("Managers/Menu", "goDirect", "2,8,0");
         Press("Canvas/Menus/Shop/Gems/Trade", "trade");
         Press("Managers/Menu", "goPlayersMenu");
-        GameScene.Search("ALI");
+        Type("Canvas/Players/Search", "ALI");
+        Frames(1);
 
         Press("Canvas/Players/List/Alice", "view");
         Frames(3);
@@ -183,6 +187,11 @@ public class OnlineTests : GameTest
         Assert.True(Shown("Canvas/BattleEvent/Screen/EnterButton"));
         Press("Canvas/BattleEvent", "enterEvent");
         Assert.False(Shown("Canvas/BattleEvent/Screen"));
+        // The saved end of the event.
+        var expire = DateTime.Now.AddDays(3);
+        SaveLoad.saveAll();
+        SecurePrefs.instance.set("battle-event-expire", expire.ToBinary().ToString());
+        SaveLoad.reloadAll();
 
         Restart();
         Db.Child("BattleEvent").SetValueAsync(null);
@@ -190,7 +199,7 @@ public class OnlineTests : GameTest
         Press("Canvas/Menus/Main/Event", "OnPointerClick");
         Assert.Equal("Winter Cup", TextAt("Canvas/BattleEvent/Screen/TitleText"));
         Assert.Equal("5", TextAt("Canvas/BattleEvent/Screen/BattlesText"));
-        Assert.StartsWith("util " + DateTime.Now.AddDays(7).ToShortDateString(), TextAt("Canvas/BattleEvent/Screen/ExpireText"));
+        Assert.Equal("util " + expire.ToShortDateString() + " " + expire.ToShortTimeString(), TextAt("Canvas/BattleEvent/Screen/ExpireText"));
         Assert.False(Shown("Canvas/BattleEvent/Screen/EnterButton"));
     }
 
@@ -354,7 +363,7 @@ public class OnlineTests : GameTest
 
         Db.Child("BattleRecord/newer").SetValueAsync(new Dictionary<string, object> { ["data"] = "", ["day"] = 1, ["date"] = 0, ["version"] = 2, ["duration"] = 9 });
         Press("Canvas/Records", "showMultiplayer");
-        Assert.Equal("Opponent lv2", TextAt("Canvas/Records/Screen/List/Record(Clone)/Player_B"));
+        Assert.Equal("Opponent lv2", TextAt("Canvas/Records/Screen/List/Record0/Player_B"));
         Assert.Single(GameObject.Find("Canvas/Records/Screen/List").GetComponentsInChildren<BattleRecordItem>());
     }
 

@@ -1,4 +1,4 @@
-// Shop and economy (issue 3): buying, selling, trading, purchases, ranks and the prices remote config sets.
+// Shop and economy: buying, selling, trading, purchases, ranks and the prices remote config sets.
 using System.Linq;
 using Firebase.RemoteConfig;
 using UnityEngine;

@@ -96,15 +96,8 @@ namespace Firebase.Database
         internal static DataSnapshot Snap(string[] p) => new DataSnapshot(Copy(Get(root, p)));
         internal static void Fire(Listener l, DataSnapshot s) { if (listeners.Contains(l)) l.h(l.sender, new ValueChangedEventArgs(s)); }
 
-        // 20 characters of an ordered alphabet over a counter: unique, and later keys sort after earlier ones.
-        internal static string PushKey()
-        {
-            const string A = "-0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
-            var c = new char[20];
-            long n = ++pushes;
-            for (int i = 19; i >= 0; i--, n /= 64) c[i] = A[(int)(n % 64)];
-            return new string(c);
-        }
+        // A counter, zero-padded: unique, and later keys sort after earlier ones.
+        internal static string PushKey() => "k" + (++pushes).ToString("D12");
 
         internal static void Set(string[] p, object v)
         {

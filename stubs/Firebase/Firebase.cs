@@ -76,8 +76,8 @@ namespace Firebase.Storage
         public StorageReference Child(string p) => new StorageReference((path + "/" + p).Trim('/'));
 
         public FrameTask<byte[]> GetBytesAsync(long maxDownloadSizeBytes) =>
-            !FirebaseStorage.files.TryGetValue(path, out var b) ? FrameTask.Fail<byte[]>("Object does not exist at location: " + path)
-            : b.Length > maxDownloadSizeBytes ? FrameTask.Fail<byte[]>("The operation was cancelled: object larger than the maximum size")
+            !FirebaseStorage.files.TryGetValue(path, out var b) ? FrameTask.Fail<byte[]>("no file stored at " + path)
+            : b.Length > maxDownloadSizeBytes ? FrameTask.Fail<byte[]>(path + " is larger than the size asked for")
             : FrameTask.Done((byte[])b.Clone());
 
         public FrameTask<StorageMetadata> PutBytesAsync(byte[] bytes)

@@ -32,7 +32,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId) => Engine.Post(() => loaded = true);
         public bool IsLoaded() => loaded;
-        public string MediationAdapterClassName() => "AdMobAdapter";
+        public string MediationAdapterClassName() => "stand-in";
 
         // The video plays to its end: rewarded on the next frame, closed on the one after.
         public void Show()

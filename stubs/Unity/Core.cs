@@ -38,7 +38,7 @@ namespace UnityEngine
         internal readonly List<Component> comps = new List<Component>();
         internal bool act = true, asset, dying;
         internal int sc;
-        public string tag = "Untagged";
+        public string tag = "";
         public int layer;
         public Transform transform { get; }
         public GameObject gameObject => this;
@@ -104,14 +104,14 @@ namespace UnityEngine
         // Messages reach every MonoBehaviour of an active object, private methods too.
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver) Debug.LogError("nothing on " + name + " takes the message " + methodName);
         }
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool r = false;
             for (var t = transform; !(t is null); t = t.p) r |= Engine.Send(t.go, methodName, value);
-            if (!r && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!r && options == SendMessageOptions.RequireReceiver) Debug.LogError("nothing on " + name + " or above it takes the message " + methodName);
         }
 
         // By name anywhere, or by path "a/b/c" (a leading '/' means from a root).
@@ -160,7 +160,7 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform p;
         internal readonly List<Transform> kids = new List<Transform>();
@@ -209,13 +209,6 @@ namespace UnityEngine
             p.kids.Remove(this);
             p.kids.Insert(Mathf.Clamp(index, 0, p.kids.Count), this);
         }
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var s in n.Split('/')) if ((t = t.kids.FirstOrDefault(k => k.name == s)) is null) return null;
-            return t;
-        }
-        public IEnumerator GetEnumerator() { for (int i = 0; i < kids.Count; i++) yield return kids[i]; }
     }
 
     // Every GameObject's transform is a RectTransform here; its rect is sizeDelta around the pivot.

@@ -61,7 +61,7 @@ namespace UnityEngine
                     if (i.dead || Time.frameCount <= i.frame || Time.t + 1e-6 < i.at) continue;
                     i.dead = true;
                     invs.Remove(i);
-                    if (!i.b.destroyed && !Call(i.b, i.m)) Debug.LogError("Trying to Invoke method: " + i.b.GetType().Name + "." + i.m + " couldn't be called.");
+                    if (!i.b.destroyed && !Call(i.b, i.m)) Debug.LogError("Invoke: " + i.b.GetType().Name + " has no method " + i.m);
                 }
                 foreach (var c in cos.ToArray()) if (!c.done && !c.eof && Ready(c)) Step(c);
                 foreach (var b in bs) if (b.live && b.started) Call(b, "LateUpdate");
@@ -177,7 +177,7 @@ namespace UnityEngine
                 }
                 g.transform.p?.kids.Remove(g.transform);
             }
-            else if (o is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            else if (o is Transform) Debug.LogError("a Transform goes only with its GameObject: not destroyed");
             else if (o is Component c)
             {
                 if (c is MonoBehaviour b)
@@ -255,7 +255,7 @@ namespace UnityEngine
         {
             if (!b.go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!");
+                Debug.LogError("StartCoroutine on " + b.name + ", which is inactive: not started");
                 return null;
             }
             var c = new Coroutine { b = b, root = e };

@@ -80,7 +80,7 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
-        public static Color yellow => new Color(1, .92156863f, .015686275f);
+        public static Color yellow => new Color(1, 1, 0);
         public static Color gray => new Color(.5f, .5f, .5f);
         public static Color clear => new Color(0, 0, 0, 0);
         public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
@@ -89,24 +89,12 @@ namespace UnityEngine
 
     public static class ColorUtility
     {
-        static readonly string[] names = { "red", "#ff0000", "cyan", "#00ffff", "blue", "#0000ff", "darkblue", "#0000a0", "lightblue", "#add8e6", "purple", "#800080",
-            "yellow", "#ffff00", "lime", "#00ff00", "fuchsia", "#ff00ff", "magenta", "#ff00ff", "white", "#ffffff", "silver", "#c0c0c0", "grey", "#808080", "gray", "#808080",
-            "black", "#000000", "orange", "#ffa500", "brown", "#a52a2a", "maroon", "#800000", "green", "#008000", "olive", "#808000", "navy", "#000080", "teal", "#008080", "aqua", "#00ffff" };
-
-        // "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA" or a colour name.
+        // Only "#RRGGBB" parses; anything else leaves the colour clear.
         public static bool TryParseHtmlString(string htmlString, out Color color)
         {
             color = default;
-            if (string.IsNullOrEmpty(htmlString)) return false;
-            var s = htmlString.ToLowerInvariant();
-            int i = Array.IndexOf(names, s);
-            if (i >= 0 && i % 2 == 0) s = names[i + 1];
-            if (s[0] != '#') return false;
-            s = s.Substring(1);
-            if (s.Length == 3 || s.Length == 4) s = string.Concat(Array.ConvertAll(s.ToCharArray(), c => new string(c, 2)));
-            if ((s.Length != 6 && s.Length != 8) || !uint.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint v)) return false;
-            if (s.Length == 6) v = v << 8 | 0xff;
-            color = new Color((v >> 24) / 255f, (v >> 16 & 0xff) / 255f, (v >> 8 & 0xff) / 255f, (v & 0xff) / 255f);
+            if (htmlString?.Length != 7 || htmlString[0] != '#' || !uint.TryParse(htmlString.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint v)) return false;
+            color = new Color((v >> 16) / 255f, (v >> 8 & 0xff) / 255f, (v & 0xff) / 255f);
             return true;
         }
     }
@@ -143,26 +131,15 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
 
-    // Xorshift128; the same seed gives the same numbers on every run.
+    // A System.Random over the seed: the same seed gives the same numbers on every run.
     public static class Random
     {
-        static uint a, b, c, d;
-        static Random() => InitState(0);
-        public static void InitState(int seed)
-        {
-            a = (uint)seed; b = a * 1812433253u + 1; c = b * 1812433253u + 1; d = c * 1812433253u + 1;
-        }
-        [Obsolete("Use Random.InitState")] public static int seed { set => InitState(value); }
-        static uint Next()
-        {
-            uint t = a ^ (a << 11);
-            a = b; b = c; c = d;
-            return d = d ^ (d >> 19) ^ t ^ (t >> 8);
-        }
-        // In [0, 1], both ends included.
-        public static float value => (Next() & 0x7FFFFF) / (float)0x7FFFFF;
+        static System.Random r = new System.Random(0);
+        public static void InitState(int seed) => r = new System.Random(seed);
+        public static int seed { set => InitState(value); }
+        public static float value => (float)r.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * value;
         // max excluded.
-        public static int Range(int min, int max) => max <= min ? min : min + (int)(Next() % (uint)(max - min));
+        public static int Range(int min, int max) => max <= min ? min : r.Next(min, max);
     }
 }

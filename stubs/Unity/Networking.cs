@@ -27,10 +27,10 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var m = Regex.Match(url, @"^https://game-database\.example/([^?]*)\??(.*)$");
-            if (!m.Success) { isNetworkError = true; error = "Cannot resolve destination host"; }
+            if (!m.Success) { isNetworkError = true; error = "no such host here"; }
             else
                 try { downloadHandler.text = Firebase.Database.Tree.Rest(m.Groups[1].Value, m.Groups[2].Value); }
-                catch (Exception) { isHttpError = true; error = "HTTP/1.1 400 Bad Request"; downloadHandler.text = "{\"error\":\"bad request\"}"; }
+                catch (Exception) { isHttpError = true; error = "the database could not read the query"; }
             isDone = true;
             return new UnityWebRequestAsyncOperation();
         }

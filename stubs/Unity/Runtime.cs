@@ -107,7 +107,7 @@ namespace UnityEngine
         static Object Of(Object o, Type t) => t.IsInstanceOfType(o) ? o : o is GameObject g && typeof(Component).IsAssignableFrom(t) ? g.GetComponent(t) : null;
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
 
     public static class Application
     {
@@ -121,7 +121,7 @@ namespace UnityEngine
         public static int sleepTimeout;
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+    public static class SleepTimeout { public const int SystemSetting = 0, NeverSleep = 1; }
 
     // No touch screen here.
     public static class Input
@@ -158,7 +158,7 @@ namespace UnityEngine
         public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0;
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24, RGBA32 }
 
     // Pixels are kept (white when made); y = 0 is the bottom row.
     public class Texture2D : Object
@@ -231,7 +231,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         static Material defaultMaterial;
-        Material shared = defaultMaterial ??= new Material(Shader.Find("Sprites/Default"));
+        Material shared = defaultMaterial ??= new Material(Shader.Find("default sprite"));
         [NonSerialized] Material own;
         public int sortingLayerID, sortingOrder;
         // Reading material gives this renderer its own copy.
@@ -293,8 +293,10 @@ namespace UnityEngine
                 return all.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? all.FirstOrDefault();
             }
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
+        // One world unit a pixel, the screen's centre on the camera's place.
+        Vector3 offset => new Vector3(transform.position.x - Screen.width / 2f, transform.position.y - Screen.height / 2f);
+        public Vector3 ScreenToWorldPoint(Vector3 position) => position + offset;
+        public Vector3 WorldToScreenPoint(Vector3 position) => position - offset;
     }
 
     public static class SortingLayer
@@ -329,9 +331,8 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = -5;
         // The active, enabled collider on a layer of the mask that holds the point; the lowest z wins.
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) =>
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask) =>
             Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.OverlapPoint(point))
                 .OrderBy(c => c.transform.position.z).FirstOrDefault();
     }

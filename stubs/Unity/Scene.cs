@@ -33,7 +33,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!scenes.ContainsKey(sceneName))
             {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+                Debug.LogError("no scene registered as " + sceneName);
                 return null;
             }
             var op = new AsyncOperation();

@@ -8,6 +8,7 @@ using UnityEngine.Events;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -26,6 +27,13 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => ls.Add(call);
         public void Invoke() { foreach (UnityAction a in ls.ToArray()) a(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => ls.Add(call);
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in ls.ToArray()) a(arg0); }
     }
 }
 
@@ -60,7 +68,7 @@ namespace UnityEngine.UI
         static Material defaultMaterial;
         Material m;
         public Color color = Color.white;
-        public virtual Material material { get => m ?? (defaultMaterial ??= new Material(Shader.Find("UI/Default"))); set => m = value; }
+        public virtual Material material { get => m ?? (defaultMaterial ??= new Material(Shader.Find("default UI"))); set => m = value; }
         public RectTransform rectTransform => (RectTransform)transform;
     }
 
@@ -88,7 +96,13 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
     }
 
-    public class InputField : Selectable { }
+    // The keyboard (here the start) sets text, then raises onEndEdit with it.
+    public class InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        public string text = "";
+        public SubmitEvent onEndEdit = new SubmitEvent();
+    }
 
     public class Scrollbar : Selectable { }
 

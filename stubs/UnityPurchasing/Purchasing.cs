@@ -40,12 +40,11 @@ namespace UnityEngine.Purchasing
     }
 
     // Store name to product id in that store.
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    public class IDs : IEnumerable
     {
         internal readonly Dictionary<string, string> ids = new Dictionary<string, string>();
         public void Add(string id, params string[] stores) { foreach (var s in stores) ids[s] = id; }
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => ids.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => ids.GetEnumerator();
     }
 
     public class ConfigurationBuilder
