@@ -380,6 +380,9 @@ public static class GameScene
         {
             var w = Add<WeaponItem>(weapons.weapons[i].name, weaponsScroll);
             w.weapon = i;
+            var buy = Add<Button>("BuyButton", w);
+            buy.onClick.AddListener(w.buy);
+            w.buyButton = buy.gameObject;
             w.gameObject.AddComponent<LockedView>();
             w.gameObject.AddComponent<BlackWhiteGroup>();
         }

@@ -20,7 +20,7 @@ public class AdsManager : MonoBehaviour
     /// Seconds to wait before a failed or finished ad is requested again.
     /// </summary>
     private static int RETRY_DELAY=30;
-    private bool reward=false,reload=false,started=false,loadingAd,loadingInterstitial;
+    private bool reward=false,reload=false,reloadInterstitialAd=false,started=false,loadingAd,loadingInterstitial;
     private float interstitialTime=0f; 
     private void Awake()
     {
@@ -38,12 +38,23 @@ public class AdsManager : MonoBehaviour
     }
     private void Update()
     {
-        // The reward callback may arrive off the main thread, so it only sets this flag and the
-        // message to the target is sent here on the next frame.
+        // Ad callbacks may arrive off the main thread, so they only set these flags and the
+        // message to the target and the reloads are done here on the next frame.
         if (reward)
         {
-            o.SendMessage("Reward", SendMessageOptions.DontRequireReceiver);
+            if (o != null)
+                o.SendMessage("Reward", SendMessageOptions.DontRequireReceiver);
             reward = false;
+        }
+        if (reload)
+        {
+            reload = false;
+            reloadAd();
+        }
+        if (reloadInterstitialAd)
+        {
+            reloadInterstitialAd = false;
+            reloadInterstitial();
         }
     }
     private void loadAd()
@@ -78,8 +89,12 @@ public class AdsManager : MonoBehaviour
             request = new AdRequest.Builder().Build();
         }
         rewardVideo.LoadAd(request, adId);
-        // Handlers are attached on every load to the shared instance, so each reload adds another
-        // subscription to the same events.
+        // The instance is shared, so the handlers of an earlier load are taken off before they are
+        // attached again.
+        rewardVideo.OnAdRewarded -= HandleReward;
+        rewardVideo.OnAdClosed -= HandleClose;
+        rewardVideo.OnAdLeavingApplication -= HandleCancel;
+        rewardVideo.OnAdFailedToLoad -= HandleCancel;
         rewardVideo.OnAdRewarded += HandleReward;
         rewardVideo.OnAdClosed += HandleClose;
         rewardVideo.OnAdLeavingApplication += HandleCancel;
@@ -114,7 +129,7 @@ public class AdsManager : MonoBehaviour
             request = new AdRequest.Builder().Build();
         }
         // The interstitial object is single-use; a new one is created for each load and dropped
-        // once shown.
+        // once closed.
         interstitial.LoadAd(request);
         interstitial.OnAdClosed += HandleInterstitialClose;
         interstitial.OnAdFailedToLoad += HandleInterstitial;
@@ -179,7 +194,6 @@ public class AdsManager : MonoBehaviour
         if (a.interstitial != null &&a.interstitial.IsLoaded() && TutorialManager.isFinish())
         {
             a.interstitial.Show();
-            a.interstitial = null;
         }
     }
     public static bool adLoaded()
@@ -191,28 +205,28 @@ public class AdsManager : MonoBehaviour
     {
         // Reward is followed by a close event too; reloadAd ignores the second call because the ad
         // is already null.
-        reloadAd();
+        reload = true;
         loadingAd = false;
         reward = true;
     }
     public void HandleCancel(object sender, EventArgs args)
     {
-        reloadAd();
+        reload = true;
         loadingAd = false;
     }
     public void HandleClose(object sender, EventArgs args)
     {
-        reloadAd();
+        reload = true;
         loadingAd = false;
     }
     public void HandleInterstitial(object sender, EventArgs args)
     {
-        reloadInterstitial();
+        reloadInterstitialAd = true;
         loadingInterstitial = false;
     }
     public void HandleInterstitialClose(object sender, EventArgs args)
     {
-        reloadInterstitial();
+        reloadInterstitialAd = true;
         loadingInterstitial = false;
     }
 }

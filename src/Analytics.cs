@@ -340,8 +340,7 @@ public class Analytics:MonoBehaviour
         }
     }
     /// <summary>
-    /// Firebase receives the fixed screen name "Screen"; only the Unity event carries the passed
-    /// name.
+    /// Firebase receives the passed name as the current screen; the Unity event carries it too.
     /// </summary>
     public static void LogScreen(string a)
     {
@@ -352,7 +351,7 @@ public class Analytics:MonoBehaviour
             {
                 try
                 {
-                    FirebaseAnalytics.SetCurrentScreen("Screen", null);
+                    FirebaseAnalytics.SetCurrentScreen(a, null);
                 }
                 catch (System.Exception)
                 {
@@ -404,9 +403,7 @@ public class Analytics:MonoBehaviour
             }
             if (unityActive)
             {
-                // The Unity event name here matches LogTutorialBegin, so both show up as the same
-                // event there.
-                UnityEngine.Analytics.Analytics.CustomEvent("TutorialBegin");
+                UnityEngine.Analytics.Analytics.CustomEvent("TutorialComplete");
             }
         }
     }

@@ -22,15 +22,17 @@ public class AskManager : MonoBehaviour
     {
         a.screen.SetActive(true);
         a.text.text = text;
-        // Each show overload sets only its own callback, so one left from an earlier show could
-        // still fire.
+        // Each show drops the other overload's callback, so one left from an earlier show cannot
+        // fire.
         a.o = o;
+        a.e = null;
     }
     public static void show(string text, UnityEvent e)
     {
         a.screen.SetActive(true);
         a.text.text = text;
         a.e = e;
+        a.o = null;
     }
     public void yes()
     {

@@ -20,9 +20,9 @@ public class AutoGridLayout : MonoBehaviour {
         g.padding.top = verticalSpace;
         g.padding.bottom = verticalSpace;
         float d = r.rect.width-space*2;
-        n = (int)(d/g.cellSize.x);
-		// With n of 1 this divides by zero; with n of 0, Update divides by zero as well.
-		g.spacing = new Vector2((d-n*g.cellSize.x)/(n-1),g.spacing.y);
+        n = Mathf.Max(1, (int)(d/g.cellSize.x));
+		// A single column has no gap to spread the spare width across.
+		g.spacing = new Vector2(n > 1 ? (d-n*g.cellSize.x)/(n-1) : g.spacing.x,g.spacing.y);
     }
 	void Update () {
         // Row count rounds up, e.g. 7 children at 3 per row gives 3 rows.

@@ -42,7 +42,7 @@ public class CastleViewManager : MonoBehaviour
         screen.SetActive(true);
 
         image.sprite = v.sprite;
-        nameText.text = v.showName;
+        nameText.text = TextLang.get(v.showName);
         floorsText.text = TextLang.get("floors") + ": " + v.floors.ToString();
         capacityText.text = TextLang.get("fish_boat_limit") + ": " + v.capacity.ToString();
 

@@ -66,8 +66,8 @@ public class DailyRewardManager : SaveLoad {
 		}
 
 		LayoutRebuilder.ForceRebuildLayoutImmediate(scroll.GetComponent<RectTransform>());
-		// Scrolls so today is in view; one day gives 0/0, i.e. NaN.
-		if(days.Length > 0) scroll.normalizedPosition = new Vector2((float)day/(float)(days.Length-1),0);
+		// Scrolls so today is in view; a single day has nothing to scroll.
+		if(days.Length > 1) scroll.normalizedPosition = new Vector2((float)day/(float)(days.Length-1),0);
     }
 
     public void take() {
@@ -89,8 +89,7 @@ public class DailyRewardManager : SaveLoad {
 	public override void Update () {
         base.Update ();
         if(MultiplayerSocial.instance.isView() || !TutorialManager.isFinish()) return;
-		// Compares only day of month, so a login on the same date a month later does not trigger.
-		if(DateTime.Now.Day != date.Day && !screen.activeSelf) show();
+		if(DateTime.Now.Date != date.Date && !screen.activeSelf) show();
 	}
     public override void save() {
         // Skips saving before load so defaults do not overwrite stored progress.

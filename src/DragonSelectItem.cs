@@ -33,8 +33,7 @@ public class DragonSelectItem : BaseItem {
       quantityView.SetActive(item.count > 0);
       // Adding needs at least one in stock.
       addButton.SetActive(item.count > 0);
-      // Unlike add, remove and visible, this line has no null check on dragonport.
-      removeButton.SetActive(Globals.castles.get().dragonport.hasDragon(name));
+      removeButton.SetActive(Globals.castles.get().dragonport != null && Globals.castles.get().dragonport.hasDragon(name));
       lastQuantity = item.count;
     }
   }

@@ -64,7 +64,7 @@ public class ImageDynamicLoad : MonoBehaviour {
       viewRect.height += t.rect.height;
       viewRect.center -= t.rect.size * 0.5f;
     }
-    if(fixedPos || viewRect.Contains(r.InverseTransformPoint(t.position))) {
+    if(fixedPos || r != null && viewRect.Contains(r.InverseTransformPoint(t.position))) {
       if(loading == null) {
         loading = ImageRequestManager.instance.Load(src);
         // lastSprite tracks the placeholder so Update does not mistake it for an outside change

@@ -52,13 +52,17 @@ public class LockedView : MonoBehaviour {
                 c.set();
 
                 // Saves interactable states before disabling; the inactive children are included
-                // too.
-                buttons = GetComponentsInChildren<Button>(true);
-                iterBackup = new bool[buttons.Length];
-
-                for (int i = 0; i < buttons.Length; i++)
+                // too. Once locked, the saved states are kept until the lock opens.
+                if (buttons == null)
                 {
-                    iterBackup[i] = buttons[i].interactable;
+                    buttons = GetComponentsInChildren<Button>(true);
+                    iterBackup = new bool[buttons.Length];
+
+                    for (int i = 0; i < buttons.Length; i++)
+                    {
+                        iterBackup[i] = buttons[i].interactable;
+                        buttons[i].interactable = false;
+                    }
                 }
 
                 view.SetActive(true);

@@ -34,7 +34,7 @@ public class MsgGoManager : MonoBehaviour {
     public void go() {
         // The target is passed as one comma-joined string, e.g. menu 3, submenu 2, pos 0.71 gives
         // "3,2,0.71".
-        MenuManager.instance.goDirect(menu + "," + submenu + "," + pos);
+        MenuManager.instance.goDirect(menu + "," + submenu + "," + pos.ToString(System.Globalization.CultureInfo.InvariantCulture));
         screen.SetActive(false);
     }
 

@@ -204,9 +204,9 @@ public class MultiplayerBattleManager : UnityEngine.MonoBehaviour, RealTimeMulti
                     GooglePlayGames.PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, (uint)(1 + Stars.instance.rank / MultiplayerSocial.instance.config.pvpFilter), this);
                 } else if (playerType == 1) {
                     int maxWeapon = Globals.weapons.getMax();
-                    // The bitmask holds a single bit for the highest weapon, e.g. maxWeapon 4
-                    // gives 16.
-                    GooglePlayGames.PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, (uint)(1 << maxWeapon), this);
+                    // The variant holds a single bit for the highest weapon, so only players with
+                    // the same highest weapon are matched, e.g. maxWeapon 4 gives 16.
+                    GooglePlayGames.PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, (uint)(1 << maxWeapon), this);
                 } else {
                     GooglePlayGames.PlayGamesPlatform.Instance.RealTime.CreateWithInvitationScreen(1, 1, 0, this);
                 }

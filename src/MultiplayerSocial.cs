@@ -5,6 +5,7 @@ using Firebase.Database;
 using Firebase.Storage;
 using UnityEngine;
 using Firebase.Auth;
+using Firebase.Extensions;
 using UnityEngine.Networking;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -60,7 +61,7 @@ public class MultiplayerSocial : MonoBehaviour
         else
         {
             print("Social: Firebase try resolve dependencies");
-            Firebase.FirebaseApp.FixDependenciesAsync().ContinueWith(task =>
+            Firebase.FirebaseApp.FixDependenciesAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsCanceled || task.IsFaulted)
                 {
@@ -151,7 +152,7 @@ public class MultiplayerSocial : MonoBehaviour
     {
         if (loading)
         {
-            if (loginAction != null) loginAction(false);
+            if (action != null) action(false);
             return;
         }
 
@@ -171,7 +172,7 @@ public class MultiplayerSocial : MonoBehaviour
             else
             {
                 print("Social: Firebase try resolve dependencies");
-                Firebase.FirebaseApp.FixDependenciesAsync().ContinueWith(task =>
+                Firebase.FirebaseApp.FixDependenciesAsync().ContinueWithOnMainThread(task =>
                 {
                     if (task.IsCanceled || task.IsFaulted)
                     {
@@ -195,7 +196,7 @@ public class MultiplayerSocial : MonoBehaviour
         if (FirebaseAuth.DefaultInstance.CurrentUser == null)
         {
             FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync()
-                .ContinueWith(task =>
+                .ContinueWithOnMainThread(task =>
                 {
                     if(task.IsFaulted || task.IsCanceled)
                     {
@@ -224,12 +225,13 @@ public class MultiplayerSocial : MonoBehaviour
     {
         DatabaseReference db = FirebaseDatabase.DefaultInstance.RootReference.Child("Users");
         db.Child(getUID()).GetValueAsync()
-            .ContinueWith(task =>
+            .ContinueWithOnMainThread(task =>
             {
                 if (showLoading) LoadingManager.instance.hide();
             if (task.IsFaulted || task.IsCanceled)
             {
                print(task.Exception);
+                    if (loginAction != null) loginAction(false);
                     MsgManager.show(TextLang.get("login_failed"), null);
              }
                 else if(task.Result == null || task.Result.ChildrenCount==0 || !task.Result.HasChild("name") || forceCreate)
@@ -295,6 +297,7 @@ public class MultiplayerSocial : MonoBehaviour
         if (www.isHttpError || www.isNetworkError)
         {
             print(www.error);
+            www.Dispose();
             return null;
         }
         return www;
@@ -315,6 +318,7 @@ public class MultiplayerSocial : MonoBehaviour
         {
             print(www.downloadHandler.text);
             object data = JsonConvert.DeserializeObject(www.downloadHandler.text);
+            www.Dispose();
             return (JToken)data;
         }
         return null;
@@ -393,10 +397,11 @@ public class MultiplayerSocial : MonoBehaviour
 
     public bool hasNickName(string name)
     {
-        UnityWebRequest data = requestGet("Users/.json?orderBy=\"low_name\"&equalTo=\""+name.ToLower() + "\"");
+        UnityWebRequest data = requestGet("Users/.json?orderBy=\"low_name\"&equalTo=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())));
         if (data != null)
         {
             object users = JsonConvert.DeserializeObject(data.downloadHandler.text);
+            data.Dispose();
             print(((JToken)users).HasValues);
             return ((JToken)users).HasValues;
         }
@@ -406,10 +411,11 @@ public class MultiplayerSocial : MonoBehaviour
     public Task SearchPlayer(String name, List<PlayerInfo> players, bool[] finished)
     {
         if (name == string.Empty || name.Length < 3) return null;
-        UnityWebRequest data = requestGet("Users/.json?orderBy=\"low_name\"&startAt=\"" + name.ToLower() + "\"&endAt=\"" + name.ToLower() + "\\uf8ff\"&limitToLast=100");
+        UnityWebRequest data = requestGet("Users/.json?orderBy=\"low_name\"&startAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower())) + "&endAt=" + Uri.EscapeDataString(JsonConvert.ToString(name.ToLower() + "\uf8ff")) + "&limitToLast=100");
         if (data != null)
         {
             String json = data.downloadHandler.text;
+            data.Dispose();
             players.Clear();
             object users = JsonConvert.DeserializeObject(json);
             foreach (JProperty item in (JToken)users)
@@ -428,7 +434,7 @@ public class MultiplayerSocial : MonoBehaviour
         loadingView = true;
         StorageReference base_ref = FirebaseStorage.DefaultInstance.RootReference;
         StorageReference dataRef = base_ref.Child("users").Child(info.uid).Child("data.dat");
-        dataRef.GetBytesAsync(1024*1024*10).ContinueWith(task =>
+        dataRef.GetBytesAsync(1024*1024*10).ContinueWithOnMainThread(task =>
         {
             if (task.IsFaulted || task.IsCanceled)
             {
@@ -448,7 +454,7 @@ public class MultiplayerSocial : MonoBehaviour
                 }
                 
                 StorageReference mapRef = base_ref.Child("users").Child(info.uid).Child("map.dat");
-                mapRef.GetBytesAsync(1024 * 1024 * 10).ContinueWith(task2 =>
+                mapRef.GetBytesAsync(1024 * 1024 * 10).ContinueWithOnMainThread(task2 =>
                 {
                     if (task2.IsFaulted || task2.IsCanceled)
                     {
@@ -516,11 +522,12 @@ public class MultiplayerSocial : MonoBehaviour
         if (dataDirt)
         {
             MemoryStream dataMemory = userData.save();
-            dataRef.PutBytesAsync(dataMemory.ToArray()).ContinueWith(task =>
+            dataRef.PutBytesAsync(dataMemory.ToArray()).ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted || task.IsCanceled)
                 {
                     print("Social: Error at save: " + task.Exception);
+                    dataDirt = true;
                 }
                 else
                 {
@@ -557,7 +564,7 @@ public class MultiplayerSocial : MonoBehaviour
             mapRef = FirebaseStorage.DefaultInstance.RootReference
                 .Child("users").Child(getUID()).Child("map.dat");
         print("Social: start load user data");
-        dataRef.GetBytesAsync(1024*1024*10).ContinueWith(task =>
+        dataRef.GetBytesAsync(1024*1024*10).ContinueWithOnMainThread(task =>
         {
             if (task.IsFaulted || task.IsCanceled)
             {

@@ -62,7 +62,7 @@ public class PVPArena : MonsterJumpGenerator {
                 if (objects.validObject(skull, i, j, 0) && MainCamera.insideCamera(objects.tileMap.tileToPoint(i, j))) {
                     // Event deaths go only on event tiles and normal deaths only on normal tiles,
                     // so the skull matches the ground type.
-                    if (isEvent && battleEventMap.getObject(i, j) != null || !isEvent && battleEventMap.getObject(i, j) == null) {
+                    if (isEvent && battleEventMap != null && battleEventMap.getObject(i, j) != null || !isEvent && (battleEventMap == null || battleEventMap.getObject(i, j) == null)) {
                         validCoords.Add(new Vector2Int(i, j));
                     }
                 }

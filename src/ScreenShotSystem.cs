@@ -44,7 +44,9 @@ public class ScreenShotSystem : MonoBehaviour
 
         // Encode texture into PNG
         var bytes = tex.EncodeToPNG();
+        Destroy(tex);
 
+        f = new System.IO.FileStream(System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png"), System.IO.FileMode.Create);
         f.Write(bytes, 0, bytes.Length);
         f.Close();
 

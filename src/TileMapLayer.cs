@@ -69,8 +69,8 @@ public class TileMapLayer : MapLayer {
 				}
 			}
 			if(total >= objects.Count) break;
-		} while(loops++ < 250);
-		if(loops >= 250) print("draw order problem");
+		} while(loops++ < objects.Count);
+		if(total < objects.Count) print("draw order problem");
 	}
 
 	/// <summary>

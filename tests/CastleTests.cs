@@ -193,6 +193,13 @@ public class CastleTests : GameTest
         Assert.False(On("World/Castles/Hut/Pets/Dragonling(Clone)"));
         Assert.Equal(1, ItemsAttrs.get("Dragonling").count);
         Assert.Equal(0, P.getInt("hut_pets.n="));
+
+        // A castle without a port still counts the pets.
+        Globals.castles.get().dragonport = null;
+        Own("Griffin");
+        Frames(1);
+        Assert.Equal("2", TextAt(L + "Griffin/QuantityView/QuantityText"));
+        Assert.False(On(L + "Griffin/RemoveButton"));
     }
 
     [Fact]

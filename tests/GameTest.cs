@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
     static void Start()
     {
         Engine.Reset();
+        TextLang.texts.Clear();
         GameScene.Start();
     }
 

@@ -261,6 +261,9 @@ public class MapTests : GameTest
     public void DeathsLeaveSkullsOnMatchingFreeGroundUpToTheMostAllowed()
     {
         Frames(30);
+        // A second visit.
+        Go("Arena");
+        Go("Forest");
         Go("Arena");
         var arena = PVPArena.instance;
         var layer = (TileMapLayer)arena.objects;
@@ -285,5 +288,11 @@ public class MapTests : GameTest
         Frames(200);
         Assert.All(layer.getObjects().Where(o => o.name.StartsWith("PVP")), o => Assert.Equal(o.name == "PVP-Event", arena.battleEventMap.getObject(o.i, o.j) != null));
         Assert.Contains(layer.getObjects(), o => o.name.StartsWith("PVP"));
+
+        // With no event ground every death is a normal one.
+        arena.battleEventMap = null;
+        arena.playerDeath(false, "Cid", null);
+        Frames(1);
+        Assert.Contains(layer.getObjects(), o => o.name == "Skull" && o.GetComponent<PVPSkull>().playerName == "Cid");
     }
 }

@@ -22,13 +22,15 @@ public class MiscTests : GameTest
         Engine.Frames(2);
     }
 
-    // What the game printed (Application.OpenURL prints the address) while a ran.
+    // What the game printed and logged (Application.OpenURL prints the address) while a ran.
     static string Printed(Action a)
     {
         var o = Console.Out;
+        var l = Console.Error;
         var w = new StringWriter();
         Console.SetOut(w);
-        try { a(); } finally { Console.SetOut(o); }
+        Console.SetError(w);
+        try { a(); } finally { Console.SetOut(o); Console.SetError(l); }
         return w.ToString();
     }
 
@@ -46,6 +48,12 @@ public class MiscTests : GameTest
         Press("Canvas/Ask", "yes");
         Assert.Equal(1, yes);
         Assert.False(On("Canvas/Ask/Screen"));
+        // A question put again by another asker no longer runs the earlier event.
+        AskManager.show("sure", e);
+        AskManager.forceHide();
+        AskManager.show("other", GameObject.Find("Managers"));
+        Press("Canvas/Ask", "yes");
+        Assert.Equal(1, yes);
 
         // The monster menu's hint (rank 3, one time in five) goes to the armory's market.
         Stars.instance.rank = 3;
@@ -198,6 +206,14 @@ public class MiscTests : GameTest
         Press("Managers/Menu", "goDirect", "2,0,0");
         Frames(200);
         Assert.False(On(button));
+
+        // A reward for nobody is dropped, and a closed interstitial is loaded again.
+        Press("Managers/Ads", "loadInterstitial");
+        Frames(1);
+        AdsManager.Show(null);
+        AdsManager.ShowInterstitial();
+        Assert.Contains("Ads loadInterstitial", Printed(() => Frames(31 * 30)));
+        Assert.True(AdsManager.adLoaded());
     }
 
     [Fact]
@@ -375,6 +391,13 @@ public class MiscTests : GameTest
         var grid = Find<RectTransform>("Canvas/Menus/Shop/Items");
         Assert.Equal(80, grid.GetComponent<GridLayoutGroup>().spacing.x);
         Assert.Equal((grid.childCount + 2) / 3 * 100 + 40, grid.sizeDelta.y);
+        // Narrower than a cell: one column.
+        grid.gameObject.SetActive(false);
+        grid.sizeDelta = new Vector2(200, 0);
+        grid.gameObject.SetActive(true);
+        Frames(1);
+        Assert.Equal(80, grid.GetComponent<GridLayoutGroup>().spacing.x);
+        Assert.Equal(grid.childCount * 100 + 40, grid.sizeDelta.y);
 
         // The rank view's bar.
         Stars.instance.addStars(5, "test");
@@ -395,6 +418,10 @@ public class MiscTests : GameTest
         image.transform.localPosition = Vector3.zero;
         Frames(2);
         Assert.Equal("Hut", image.sprite.name);
+        // Out of any scroll view it is not loaded.
+        var copy = UnityEngine.Object.Instantiate(image.gameObject, GameObject.Find("Canvas").transform).GetComponent<ImageDynamicLoad>();
+        Frames(2);
+        Assert.False(copy.loaded());
     }
 
     [Fact]
@@ -432,6 +459,14 @@ public class MiscTests : GameTest
         Assert.True(On("Canvas/Charapter/Screen"));
         Press("Canvas/Charapter", "hide");
         Assert.False(On("Canvas/Charapter/Screen"));
+
+        // A screenshot is saved as a PNG beside the saved game.
+        var shot = Path.Combine(Path.GetDirectoryName(prefsFile), "screenshot.png");
+        File.Delete(shot);
+        Press("Managers/ScreenShot", "share");
+        Frames(1);
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(shot).Take(4));
+        File.Delete(shot);
     }
 
     [Fact]

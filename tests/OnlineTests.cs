@@ -392,5 +392,10 @@ public class OnlineTests : GameTest
         Frames(30);
         Assert.Equal(1, Db.Child("BattleRecord").GetValueAsync().Result.ChildrenCount);
         Assert.Equal("Bob", Get("LastBattle/Player2"));
+
+        // A quick match by weapon asks only for players with the same highest weapon.
+        MultiplayerBattleManager.instance.StartBattle(false, 1);
+        ToWaitRoom();
+        Assert.Equal(1u << Globals.weapons.getMax(), TestPeer.variant);
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Firebase.RemoteConfig;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
 public class ShopTests : GameTest
@@ -108,7 +109,9 @@ public class ShopTests : GameTest
         Assert.Equal(1, Globals.castles.actualCastle[0]);
         Assert.Equal((3, 10), (Stars.instance.rank, Stars.instance.stars));
 
+        TextLang.texts["Fortress"] = "Stone fort";
         Press("Canvas/CastleView", "show", "Fortress");
+        Assert.Equal("Stone fort", TextAt("Canvas/CastleView/Screen/NameText"));
         Assert.True(Shown("Canvas/CastleView/Screen/BuyView"));
         Press("Canvas/CastleView", "buyWithCoins");
         Refused("need_rank");
@@ -130,9 +133,13 @@ public class ShopTests : GameTest
     public void BuyingAWeaponOwnsItAndMakesItCurrent()
     {
         Go("3,1");
+        Assert.False(Find<Button>(Weapons + "Axe/BuyButton").interactable);
         Press(Weapons + "Axe", "buy");
         Refused("need_rank");
         Reward(stars: 10);
+        Frames(1);
+        Assert.True(Find<Button>(Weapons + "Axe/BuyButton").interactable);
+        Assert.False(Find<Button>(Weapons + "Bow/BuyButton").interactable);
         Press(Weapons + "Axe", "buy");
         Refused("no_money");
         Reward(gold: 1000);
@@ -143,6 +150,10 @@ public class ShopTests : GameTest
         Assert.False(Shown(Weapons + "Axe/BuyButton"));
         Assert.Equal(1, Globals.weapons.actual);
 
+        // A button locked across a rank change gets its own state back.
+        Stars.instance.rank = 3;
+        Frames(1);
+        Assert.True(Find<Button>(Weapons + "Bow/BuyButton").interactable);
         Press(Weapons + "Bow", "showInfo");
         Assert.Equal("5-12 6-13 cut sleep_strike", string.Join(" ", new[] { "Day", "Night", "Primary", "Secondary" }.Select(t => TextAt("Canvas/WeaponInfo/Screen/" + t + "Text"))));
         Restart();

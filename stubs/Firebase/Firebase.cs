@@ -1,4 +1,4 @@
-// Stand-in for the Firebase Unity SDK (Firebase, Firebase.Auth, Firebase.Storage): not the real Firebase; one in-memory backend in this process, no network.
+// Stand-in for the Firebase Unity SDK (Firebase, Firebase.Extensions, Firebase.Auth, Firebase.Storage): not the real Firebase; one in-memory backend in this process, no network.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
@@ -36,6 +36,15 @@ namespace Firebase
             protected override bool TryExecuteTaskInline(Task t, bool queued) => !queued && TryExecuteTask(t);
             protected override IEnumerable<Task> GetScheduledTasks() => null;
         }
+    }
+}
+
+namespace Firebase.Extensions
+{
+    // The continuation runs on the frame loop, as every continuation of the stand-in's tasks does.
+    public static class TaskExtension
+    {
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation) => task.ContinueWith(continuation, FrameTask.Frames);
     }
 }
 

@@ -11,7 +11,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation { }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         string url;
         public int timeout;
@@ -34,5 +34,7 @@ namespace UnityEngine.Networking
             isDone = true;
             return new UnityWebRequestAsyncOperation();
         }
+
+        public void Dispose() { }
     }
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         internal static Dictionary<string, string> prefs;
-        static string Path => Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") is string p && p != "" ? p : "playerprefs.txt";
+        internal static string Path => Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") is string p && p != "" ? p : "playerprefs.txt";
         static Dictionary<string, string> P
         {
             get
@@ -113,6 +113,8 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
+        // The game's files go beside the PlayerPrefs file.
+        public static string persistentDataPath => System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(PlayerPrefs.Path));
     }
 
     public static class Screen
