@@ -15,7 +15,7 @@ public class AdsManager : MonoBehaviour
     private RewardBasedVideoAd rewardVideo;
     private AdRequest request;
     private InterstitialAd interstitial;
-    private static AdsManager a;
+    private static AdsManager instance;
     /// <summary>
     /// Seconds to wait before a failed or finished ad is requested again.
     /// </summary>
@@ -24,7 +24,7 @@ public class AdsManager : MonoBehaviour
     private float interstitialTime=0f; 
     private void Awake()
     {
-        a = this;
+        instance = this;
     }
 
 	private void Start()
@@ -139,11 +139,11 @@ public class AdsManager : MonoBehaviour
     {
         // A null ad means a reload is already pending, so repeated close/fail events schedule only
         // one retry.
-        if (a.rewardVideo == null)
+        if (instance.rewardVideo == null)
         {
             return;
         }
-        a.rewardVideo = null;
+        instance.rewardVideo = null;
         // Invoke calls by method name, so renaming loadAd breaks the retry silently.
         if (!IsInvoking("loadAd"))
         {
@@ -152,11 +152,11 @@ public class AdsManager : MonoBehaviour
     }
     private void reloadInterstitial()
     {
-        if (a.interstitial == null)
+        if (instance.interstitial == null)
         {
             return;
         }
-        a.interstitial = null;
+        instance.interstitial = null;
         if (!IsInvoking("loadInterstitial"))
         {
             Invoke("loadInterstitial", RETRY_DELAY);
@@ -166,39 +166,39 @@ public class AdsManager : MonoBehaviour
     {
         // Drops any pending delayed retry and the in-flight flag so a request goes out
         // immediately.
-        a.CancelInvoke("loadAd");
-        a.loadingAd = false;
-        a.rewardVideo = null;
-        a.loadAd();
+        instance.CancelInvoke("loadAd");
+        instance.loadingAd = false;
+        instance.rewardVideo = null;
+        instance.loadAd();
     }
     public static void Show(GameObject o)
     {
         // Stored target receives "Reward" later from Update, or "Failed" right away when no ad is
         // ready.
-        a.o = o;
-        if (a.rewardVideo != null && a.rewardVideo.IsLoaded())
+        instance.o = o;
+        if (instance.rewardVideo != null && instance.rewardVideo.IsLoaded())
         {
-            print(a.rewardVideo.MediationAdapterClassName());
-            a.rewardVideo.Show();
+            print(instance.rewardVideo.MediationAdapterClassName());
+            instance.rewardVideo.Show();
         }
         else
         {
-            if (a.o != null)
-                a.o.SendMessage("Failed", SendMessageOptions.DontRequireReceiver);
+            if (instance.o != null)
+                instance.o.SendMessage("Failed", SendMessageOptions.DontRequireReceiver);
             MsgManager.show(TextLang.get("video_failed_connection"));
         }
     }
     public static void ShowInterstitial()
     {
         // Interstitials are held back until the tutorial is done.
-        if (a.interstitial != null &&a.interstitial.IsLoaded() && TutorialManager.isFinish())
+        if (instance.interstitial != null &&instance.interstitial.IsLoaded() && TutorialManager.isFinish())
         {
-            a.interstitial.Show();
+            instance.interstitial.Show();
         }
     }
     public static bool adLoaded()
     {
-        return a != null &&a.rewardVideo != null && a.rewardVideo.IsLoaded();
+        return instance != null &&instance.rewardVideo != null && instance.rewardVideo.IsLoaded();
     }
     //Eventos RewardedVideo
     public void HandleReward(object sender, EventArgs args)

@@ -12,27 +12,27 @@ public class AskManager : MonoBehaviour
     public Text text;
     GameObject o;
     UnityEvent e;
-    static AskManager a;
+    static AskManager instance;
 
     private void Awake()
     {
-        a = this;
+        instance = this;
     }
     public static void show(string text, GameObject o)
     {
-        a.screen.SetActive(true);
-        a.text.text = text;
+        instance.screen.SetActive(true);
+        instance.text.text = text;
         // Each show drops the other overload's callback, so one left from an earlier show cannot
         // fire.
-        a.o = o;
-        a.e = null;
+        instance.o = o;
+        instance.e = null;
     }
     public static void show(string text, UnityEvent e)
     {
-        a.screen.SetActive(true);
-        a.text.text = text;
-        a.e = e;
-        a.o = null;
+        instance.screen.SetActive(true);
+        instance.text.text = text;
+        instance.e = e;
+        instance.o = null;
     }
     public void yes()
     {
@@ -60,6 +60,6 @@ public class AskManager : MonoBehaviour
     }
     public static void forceHide()
     {
-        a.screen.SetActive(false);
+        instance.screen.SetActive(false);
     }
 }

@@ -10,11 +10,11 @@ public class BaitManager:MonoBehaviour
     /// another. Group must be 0–9.
     /// </summary>
     static public BaitValues[] useGroup = new BaitValues[10];
-    static BaitManager b;
+    static BaitManager instance;
     DateTime t0;
     private void Awake()
     {
-        b = this;
+        instance = this;
     }
     public static bool canUse(string name)
     {
@@ -36,8 +36,8 @@ public class BaitManager:MonoBehaviour
         // Only timed potions get an on-screen counter, which is built from the item name.
         if (v.duration > 0)
         {
-            GameObject g=Instantiate(b.counterBase.gameObject);
-            g.transform.SetParent(b.view.transform, false);
+            GameObject g=Instantiate(instance.counterBase.gameObject);
+            g.transform.SetParent(instance.view.transform, false);
             g.transform.localScale = Vector3.one;
             g.transform.localRotation = Quaternion.identity;
             PotionCounter p = g.GetComponent<PotionCounter>();

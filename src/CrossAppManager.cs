@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CrossAppManager : MonoBehaviour
 {
-    private static CrossAppManager f;
+    private static CrossAppManager instance;
 
     public float interval;
     public float showDuration;
@@ -24,7 +24,7 @@ public class CrossAppManager : MonoBehaviour
 
     void Awake()
     {
-        f = this;
+        instance = this;
     }
 
     void Start()

@@ -10,7 +10,7 @@ public class FreeCoinManager : MonoBehaviour
     public GameObject button;
     public float interval;
     public float showDuration;
-    private static FreeCoinManager f;
+    private static FreeCoinManager instance;
 
     int coins;
     private bool canShow;
@@ -22,7 +22,7 @@ public class FreeCoinManager : MonoBehaviour
 
     void Awake()
     {
-        f = this;
+        instance = this;
         // Starting in mode 1 with t at zero switches to mode 0 on the first frame, so the first
         // offer is immediate.
         mode = 1;
@@ -88,12 +88,12 @@ public class FreeCoinManager : MonoBehaviour
 
     public static void show()
     {
-        f.canShow = !MultiplayerSocial.instance.isView();
+        instance.canShow = !MultiplayerSocial.instance.isView();
     }
 
     public static void hide()
     {
-        f.canShow = false;
+        instance.canShow = false;
     }
 
     public void press()

@@ -17,7 +17,7 @@ public class Globals : SaveLoad
     public Vector2 cursorOffset;
 
     [Space]
-    static Globals g;
+    static Globals instance;
 
     public static Castles castles;
     public static NPCS npcs;
@@ -40,7 +40,7 @@ public class Globals : SaveLoad
 
     void Awake()
     {
-        g = this;
+        instance = this;
         castles = _castles;
         npcs = _npcs;
         weapons = _weapons;
@@ -113,6 +113,6 @@ public class Globals : SaveLoad
 
     public static Globals get()
     {
-        return g;
+        return instance;
     }
 }

@@ -9,22 +9,22 @@ public class MissionScreen : MonoBehaviour {
 
     public GameObject screen;
 
-    static MissionScreen m;
+    static MissionScreen instance;
 
     // Use this for initialization
     void Awake ()
     {
-        m = this;
+        instance = this;
     }
 
     public static void show(DialogButton b)
     {
-        m.screen.SetActive(true);
+        instance.screen.SetActive(true);
         // active marks that the dialog was opened so camera unlock happens once after close.
-        m.active = true;
-        m.dialog.gameObject.SetActive(true);
-        m.dialog.build(Globals.npcs.getMission(b.i), b.i);
-        m.dialog.show();
+        instance.active = true;
+        instance.dialog.gameObject.SetActive(true);
+        instance.dialog.build(Globals.npcs.getMission(b.i), b.i);
+        instance.dialog.show();
 
         Vector3 pos = b.transform.position;
 
@@ -33,7 +33,7 @@ public class MissionScreen : MonoBehaviour {
 
     public static void hide()
     {
-        m.screen.SetActive(false);
+        instance.screen.SetActive(false);
     }
 
     private void Start()

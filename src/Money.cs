@@ -16,7 +16,7 @@ public class Money : SaveLoad
 	int lastMoney = -1;
 	protected int reached;
 
-	static Money p;
+	static Money instance;
 	bool loaded;
 
 	public int money {
@@ -36,7 +36,7 @@ public class Money : SaveLoad
 
 	protected virtual void Awake()
 	{
-		p = this;
+		instance = this;
 	}
 
 	public override void Update()
@@ -55,27 +55,27 @@ public class Money : SaveLoad
 
 	public static void add(int total)
 	{
-		p.earn(total);
+		instance.earn(total);
 	}
 
 	public static void remove(int total, Transform from, string name)
 	{
-		p.spend(total, from, name);
+		instance.spend(total, from, name);
 	}
 
 	public static bool canAdd(int total)
 	{
-		return (p.money + total <= p.max);
+		return (instance.money + total <= instance.max);
 	}
 
 	public static bool canRemove(int total)
 	{
-		return (p.money - total >= 0);
+		return (instance.money - total >= 0);
 	}
 
 	public static int getReached()
 	{
-		return p.reached;
+		return instance.reached;
 	}
 
 	protected void earn(int total)

@@ -39,7 +39,7 @@ public class MonsterCatchManager : MonoBehaviour
 
     public SoundFade lendMusic;
 
-    private static MonsterCatchManager f;
+    private static MonsterCatchManager instance;
 
     private int turns = 0;
     private int startTurn = 0;
@@ -76,7 +76,7 @@ public class MonsterCatchManager : MonoBehaviour
 
     void Awake()
     {
-        f = this;
+        instance = this;
     }
 
     private static float criticalDiff = 0.8f;
@@ -162,7 +162,7 @@ public class MonsterCatchManager : MonoBehaviour
     {
         if (BattleReplay.version >= replay.v)
         {
-            f.replay = replay;
+            instance.replay = replay;
             replay.StartReplay();
             MonsterCatchManager.startHunt(replay.player, replay.monster);
         }
@@ -196,43 +196,43 @@ public class MonsterCatchManager : MonoBehaviour
         Time.timeScale = 0;
 
         // Monster special reset infos
-        f.hunting = true;
-        f.monsterName = b.monsterName;
-        f.specialName = string.Empty;
-        f.monsterPower = 1;
-        f.monsterLife = 1;
-        f.monsterDamage = 1;
-        f.special = false;
+        instance.hunting = true;
+        instance.monsterName = b.monsterName;
+        instance.specialName = string.Empty;
+        instance.monsterPower = 1;
+        instance.monsterLife = 1;
+        instance.monsterDamage = 1;
+        instance.special = false;
         // Overwrites the defaults above when this is a special monster. When it is not, the out
         // values from the call apply as they are.
-        f.special = NPCS.instance.getSpecialMonster(b.monsterName, out f.specialName, out f.monsterDamage, out f.monsterPower, out f.monsterLife);
+        instance.special = NPCS.instance.getSpecialMonster(b.monsterName, out instance.specialName, out instance.monsterDamage, out instance.monsterPower, out instance.monsterLife);
 
         print(a.playerName + "," + a.maxHP + "," + a.playerSkin);
         print(b.playerName + "," + b.maxHP + "," + b.playerSkin);
 
-        f.playerInfo = a;
-        f.monsterInfo = b;
+        instance.playerInfo = a;
+        instance.monsterInfo = b;
 
-        if (f.monsterInfo.isMonster)
+        if (instance.monsterInfo.isMonster)
         {
-            f.monsterInfo.specialName = f.specialName;
+            instance.monsterInfo.specialName = instance.specialName;
             // The life factor scales monster HP. Example: 200 HP with factor 1.5 becomes 300.
-            f.monsterInfo.maxHP = (int)((float)f.monsterInfo.maxHP * f.monsterLife);
+            instance.monsterInfo.maxHP = (int)((float)instance.monsterInfo.maxHP * instance.monsterLife);
         }
 
         if (MultiplayerBattleManager.instance.active)
         {
             // Both sides in multiplayer get HUNT_HP_INCREMENT (50) extra HP.
-            f.playerInfo.maxHP = f.playerInfo.maxHP + HUNT_HP_INCREMENT;
-            f.monsterInfo.maxHP = f.monsterInfo.maxHP + HUNT_HP_INCREMENT;
+            instance.playerInfo.maxHP = instance.playerInfo.maxHP + HUNT_HP_INCREMENT;
+            instance.monsterInfo.maxHP = instance.monsterInfo.maxHP + HUNT_HP_INCREMENT;
         }
 
-        f.start();
-        f.screen.SetActive(true);
-        f.win.SetActive(false);
-        f.loose.SetActive(false);
-        f.record.SetActive(false);
-        f.o = o;
+        instance.start();
+        instance.screen.SetActive(true);
+        instance.win.SetActive(false);
+        instance.loose.SetActive(false);
+        instance.record.SetActive(false);
+        instance.o = o;
 
         MapScreen.hideButtons();
     }
@@ -319,11 +319,11 @@ public class MonsterCatchManager : MonoBehaviour
         }
         else
         {
-            print(f.playerInfo.maxHP + "," + f.playerInfo.rnd);
-            print(f.monsterInfo.maxHP + "," + f.monsterInfo.rnd);
+            print(instance.playerInfo.maxHP + "," + instance.playerInfo.rnd);
+            print(instance.monsterInfo.maxHP + "," + instance.monsterInfo.rnd);
             // In player-versus-player battles, the side with the smaller HP times rnd product acts
             // first.
-            if (f.playerInfo.maxHP * f.playerInfo.rnd < f.monsterInfo.maxHP * f.monsterInfo.rnd)
+            if (instance.playerInfo.maxHP * instance.playerInfo.rnd < instance.monsterInfo.maxHP * instance.monsterInfo.rnd)
             {
                 startTurn = 1;
             }
@@ -348,7 +348,7 @@ public class MonsterCatchManager : MonoBehaviour
 
     public static bool canUseAttack()
     {
-        return !f.attackUsed;
+        return !instance.attackUsed;
     }
 
     private bool attackUsed;
@@ -465,12 +465,12 @@ public class MonsterCatchManager : MonoBehaviour
     public static bool canUseSpell(string name)
     {
         Spell spell = Spells.instance.get(name);
-        return f.player.canUseEffect(spell.effect) && !f.spellUsed.ContainsKey(name) && f.player.canUseMP(spell.getMana());
+        return instance.player.canUseEffect(spell.effect) && !instance.spellUsed.ContainsKey(name) && instance.player.canUseMP(spell.getMana());
     }
 
     public static void useSpell(string name)
     {
-        f._useSpell(name);
+        instance._useSpell(name);
     }
 
     private bool actionLocked()
@@ -822,7 +822,7 @@ public class MonsterCatchManager : MonoBehaviour
 
     public static void doAction(BattleAction action)
     {
-        f.actions.Enqueue(action);
+        instance.actions.Enqueue(action);
     }
 
     public void hideActions()
@@ -985,7 +985,7 @@ public class MonsterCatchManager : MonoBehaviour
 
     public static void endHunt(bool win)
     {
-        f._endHunt(win);
+        instance._endHunt(win);
     }
 
     public IEnumerator showEnd()
@@ -1203,7 +1203,7 @@ public class MonsterCatchManager : MonoBehaviour
     public static bool usePowerup(string name)
     {
         // Powerups are blocked on the monster's turn, after the battle ends, and in multiplayer.
-        if (f.end || f.turn == 2 || MultiplayerBattleManager.instance.active)
+        if (instance.end || instance.turn == 2 || MultiplayerBattleManager.instance.active)
         {
             return false;
         }
@@ -1213,7 +1213,7 @@ public class MonsterCatchManager : MonoBehaviour
         switch (powerup.type)
         {
             case 0:
-                f.setBoost(3);
+                instance.setBoost(3);
                 Analytics.LogEvent("Use_Powerup", "Boost", 1);
                 break;
             case 1:
@@ -1223,23 +1223,23 @@ public class MonsterCatchManager : MonoBehaviour
                 Analytics.LogEvent("Use_Powerup", "Eshaust", 1);
                 break;
             case 3:
-                if (f.player.fullHP())
+                if (instance.player.fullHP())
                 {
                     return false;
                 }
                 // The life potion heals 30% of max HP, rounded up. It is refused when HP is
                 // already full, so the item is not used up.
-                f.player.cure(Mathf.CeilToInt(f.player.hpBar.maxValue * 0.3f));
-                f.potionSound.Play();
+                instance.player.cure(Mathf.CeilToInt(instance.player.hpBar.maxValue * 0.3f));
+                instance.potionSound.Play();
                 Analytics.LogEvent("Use_Powerup", "Life Potion", 1);
                 break;
             case 4:
-                if (f.player.fullMP())
+                if (instance.player.fullMP())
                 {
                     return false;
                 }
-                f.player.restoreMP(f.player.mpBar.maxValue);
-                f.potionSound.Play();
+                instance.player.restoreMP(instance.player.mpBar.maxValue);
+                instance.potionSound.Play();
                 Analytics.LogEvent("Use_Powerup", "Mana Potion", 1);
                 break;
         }
@@ -1249,12 +1249,12 @@ public class MonsterCatchManager : MonoBehaviour
 
     public static BattleReplay getRecord()
     {
-        return f.recordReplay;
+        return instance.recordReplay;
     }
 
     public static MonsterValues getActualMonster()
     {
-        return MonsterAttrs.get(f.monsterName);
+        return MonsterAttrs.get(instance.monsterName);
     }
 
     public int getWeaponMaxNumber()

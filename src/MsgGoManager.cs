@@ -6,13 +6,13 @@ public class MsgGoManager : MonoBehaviour {
     public GameObject screen;
     public Text text;
 
-    private static MsgGoManager m;
+    private static MsgGoManager instance;
 
     private int menu, submenu;
     private float pos;
 
     void Awake() {
-        m = this;
+        instance = this;
     }
 
     // Use this for initialization
@@ -20,15 +20,15 @@ public class MsgGoManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stores the target menu for go(); needs an instance whose Awake has already run, otherwise m
+    /// Stores the target menu for go(); needs an instance whose Awake has already run, otherwise instance
     /// is null.
     /// </summary>
     public static void show(string text, int menu, int submenu, float pos = 1) {
-        m.menu = menu;
-        m.submenu = submenu;
-        m.pos = pos;
-        m.screen.SetActive(true);
-        m.text.text = text;
+        instance.menu = menu;
+        instance.submenu = submenu;
+        instance.pos = pos;
+        instance.screen.SetActive(true);
+        instance.text.text = text;
     }
 
     public void go() {

@@ -12,23 +12,23 @@ public class MsgManager : MonoBehaviour {
     public Text text;
     public AudioSource sound;
 
-    private static MsgManager m;
+    private static MsgManager instance;
 
     private MsgShowInfo actual;
     private Queue<MsgShowInfo> msgs = new Queue<MsgShowInfo>();
 
     // Use this for initialization
     void Awake() {
-        m = this;
+        instance = this;
     }
 
     public static void show(string text, System.Action action = null, bool playSound = true) {
-        m.msgs.Enqueue(new MsgShowInfo() { str = text, action = action, playSound = playSound });
+        instance.msgs.Enqueue(new MsgShowInfo() { str = text, action = action, playSound = playSound });
         // Shown at once only when this is the sole queued item and nothing is on screen; otherwise
         // it waits for hide().
-        if (m.msgs.Count == 1 && !m.screen.activeSelf) {
-            m.actual = m.msgs.Dequeue();
-            m.show(m.actual);
+        if (instance.msgs.Count == 1 && !instance.screen.activeSelf) {
+            instance.actual = instance.msgs.Dequeue();
+            instance.show(instance.actual);
         }
     }
 
@@ -45,8 +45,8 @@ public class MsgManager : MonoBehaviour {
         if (actual.action != null) {
             actual.action();
         }
-        if (m.msgs.Count > 0) {
-            actual = m.msgs.Dequeue();
+        if (instance.msgs.Count > 0) {
+            actual = instance.msgs.Dequeue();
             show(actual);
         }
     }
@@ -56,7 +56,7 @@ public class MsgManager : MonoBehaviour {
     /// pending.
     /// </summary>
     public static void forceHide() {
-        m.screen.SetActive(false);
+        instance.screen.SetActive(false);
     }
 
 }

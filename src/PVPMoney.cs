@@ -14,7 +14,7 @@ public class PVPMoney : SaveLoad
 	int reached;
 	int offset;
 
-	static PVPMoney p;
+	static PVPMoney instance;
 	bool loaded;
 
 	public PVPMoney()
@@ -56,45 +56,45 @@ public class PVPMoney : SaveLoad
 	public static void add(int total)
 	{
 		// An addition that would pass max is dropped entirely, not capped.
-		if (p.money + total > p.max) return;
-		p.valuechange.Animate(total, null);
-		p.money += total;
+		if (instance.money + total > instance.max) return;
+		instance.valuechange.Animate(total, null);
+		instance.money += total;
 		Analytics.logEarnPVPCoins(total);
-		p.save();
+		instance.save();
 		PlayerPrefs.Save();
 	}
 
 	public static void remove(int total, string name)
 	{
-		if (p.money - total < 0) return;
-		p.valuechange.Animate(-total, null);
-		p.money -= total;
+		if (instance.money - total < 0) return;
+		instance.valuechange.Animate(-total, null);
+		instance.money -= total;
 		Analytics.logSpentPVPCoins(name, total);
 	}
 
 	public static bool canAdd(int total)
 	{
-		return (p.money + total <= p.max);
+		return (instance.money + total <= instance.max);
 	}
 
 	public static bool canRemove(int total)
 	{
-		return (p.money - total >= 0);
+		return (instance.money - total >= 0);
 	}
 
 	public static float get()
 	{
-		return p.money;
+		return instance.money;
 	}
 
 	public static int getReached()
 	{
-		return p.reached;
+		return instance.reached;
 	}
 
 	void Awake()
 	{
-		p = this;
+		instance = this;
 		money = 0;
 	}
 

@@ -3,7 +3,7 @@
 /// </summary>
 public class PremiumMoney : Money
 {
-	static PremiumMoney p;
+	static PremiumMoney instance;
 
 	public PremiumMoney()
 	{
@@ -12,32 +12,32 @@ public class PremiumMoney : Money
 
 	protected override void Awake()
 	{
-		p = this;
+		instance = this;
 	}
 
 	public new static void add(int total)
 	{
-		p.earn(total);
+		instance.earn(total);
 	}
 
 	public static void remove(int total, string name)
 	{
-		p.spend(total, null, name);
+		instance.spend(total, null, name);
 	}
 
 	public new static bool canAdd(int total)
 	{
-		return (p.money + total <= p.max);
+		return (instance.money + total <= instance.max);
 	}
 
 	public new static bool canRemove(int total)
 	{
-		return (p.money - total >= 0);
+		return (instance.money - total >= 0);
 	}
 
 	public new static int getReached()
 	{
-		return p.reached;
+		return instance.reached;
 	}
 
 	protected override string key()

@@ -15,27 +15,27 @@ public class RewardScreen : MonoBehaviour
 	public Image background;
 	public Reward reward;
 
-	static RewardScreen r;
+	static RewardScreen instance;
 	Queue<Action> queue = new Queue<Action>();
 	Action callback;
 
 	void Awake()
 	{
-		r = this;
+		instance = this;
 	}
 
 	public static void show(MissionRewardAttr a, string title = null, Color? titleColor = null, Color? color = null, Action callback = null)
 	{
-		r.queue.Enqueue(() => {
-			r.titleText.text = title ?? TextLang.get("earned");
-			r.titleText.color = titleColor ?? Color.black;
-			r.background.color = color ?? Color.white;
-			r.reward.build(a);
-			r.callback = callback;
-			r.screen.SetActive(true);
+		instance.queue.Enqueue(() => {
+			instance.titleText.text = title ?? TextLang.get("earned");
+			instance.titleText.color = titleColor ?? Color.black;
+			instance.background.color = color ?? Color.white;
+			instance.reward.build(a);
+			instance.callback = callback;
+			instance.screen.SetActive(true);
 		});
-		if (!r.screen.activeSelf) {
-			r.queue.Dequeue()();
+		if (!instance.screen.activeSelf) {
+			instance.queue.Dequeue()();
 		}
 	}
 

@@ -9,7 +9,7 @@ public class ShareManager : MonoBehaviour
 
 
 
-    static ShareManager s;
+    static ShareManager instance;
 
     public static bool SystemLoaded()
     {

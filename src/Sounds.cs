@@ -5,20 +5,20 @@ public class Sounds : MonoBehaviour
 	public AudioSource buySellSucess;
 	public AudioSource buySellFailed;
 
-	static Sounds s;
+	static Sounds instance;
 
 	void Awake()
 	{
-		s = this;
+		instance = this;
 	}
 
 	public static void PlayBuySellSucess()
 	{
-		s.buySellSucess.Play();
+		instance.buySellSucess.Play();
 	}
 
 	public static void PlayBuySellFailed()
 	{
-		s.buySellFailed.Play();
+		instance.buySellFailed.Play();
 	}
 }
