@@ -342,7 +342,7 @@ public class Analytics:MonoBehaviour
     /// <summary>
     /// Firebase receives the passed name as the current screen; the Unity event carries it too.
     /// </summary>
-    public static void LogScreen(string a)
+    public static void LogScreen(string screenName)
     {
 
         if (valid())
@@ -351,7 +351,7 @@ public class Analytics:MonoBehaviour
             {
                 try
                 {
-                    FirebaseAnalytics.SetCurrentScreen(a, null);
+                    FirebaseAnalytics.SetCurrentScreen(screenName, null);
                 }
                 catch (System.Exception)
                 {
@@ -360,7 +360,7 @@ public class Analytics:MonoBehaviour
             if (unityActive)
             {
                 UnityEngine.Analytics.Analytics.CustomEvent("Screen", new Dictionary<string, object> {
-                { "name", a }
+                { "name", screenName }
              });
             }
         }
@@ -419,11 +419,11 @@ public class Analytics:MonoBehaviour
     }
 
     /// <summary>
-    /// Forwarded as an "Exception" event with a as item name; b is only printed.
+    /// Forwarded as an "Exception" event with the message as item name; b is only printed.
     /// </summary>
-    public static void LogException(string a, bool b = false)
+    public static void LogException(string message, bool b = false)
     {
-        print("Event Exception: "+a+","+b);
-        LogEvent("Exception", a, 1);
+        print("Event Exception: "+message+","+b);
+        LogEvent("Exception", message, 1);
     }
 }

@@ -117,8 +117,8 @@ public class BattleRecordsManager : SaveLoad
     {
         this.records = new List<RecordInfo>();
         SecurePrefs.instance.disableUpload();
-        int numberOfMissions = SecurePrefs.instance.getInt("battle-records", 0);
-        for (int i = 0; i < numberOfMissions; i++)
+        int numberOfRecords = SecurePrefs.instance.getInt("battle-records", 0);
+        for (int i = 0; i < numberOfRecords; i++)
         {
             RecordInfo r = new RecordInfo();
 

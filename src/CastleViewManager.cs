@@ -23,7 +23,7 @@ public class CastleViewManager : MonoBehaviour
 
     public GameObject availView;
 
-    private string name;
+    private string castleName;
 
     private void Awake()
     {
@@ -35,7 +35,7 @@ public class CastleViewManager : MonoBehaviour
     /// </summary>
     public void show(string name)
     {
-        this.name = name;
+        castleName = name;
 
         CastleValues v = CastleAttrs.get(name);
 
@@ -62,7 +62,7 @@ public class CastleViewManager : MonoBehaviour
 
     public void buy(bool coins)
     {
-        CastleValues v = CastleAttrs.get(name);
+        CastleValues v = CastleAttrs.get(castleName);
 
         // Rank is checked before any charge is made.
         if (Stars.instance.rank < v.minRank)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CharapterScreen : MonoBehaviour {
     /// <summary>
-    /// The shown code never assigns this.
+    /// Never assigned.
     /// </summary>
     public static CharapterScreen instance;
 	public GameObject screen;

@@ -18,9 +18,9 @@ public class CrossAppManager : MonoBehaviour
     int actual;
     int asked;
 
-    bool[] s;
+    bool[] eligible;
 
-    float t, t2;
+    float hideTime, showTime;
 
     void Awake()
     {
@@ -29,14 +29,14 @@ public class CrossAppManager : MonoBehaviour
 
     void Start()
     {
-        s = new bool[buttons.Length];
+        eligible = new bool[buttons.Length];
 
         SecurePrefs.instance.disableUpload();
 
-        for (int i = 0; i < s.Length; i++)
+        for (int i = 0; i < eligible.Length; i++)
         {
             // A stored 1 means the button was pressed and is never shown again.
-            s[i] = SecurePrefs.instance.getInt("CrossApp" + i, 0) == 0;
+            eligible[i] = SecurePrefs.instance.getInt("CrossApp" + i, 0) == 0;
         }
 
         SecurePrefs.instance.enableUpload();
@@ -54,14 +54,14 @@ public class CrossAppManager : MonoBehaviour
     void Update()
     {
         GameObject b = buttons[actual];
-        bool show = s[actual] && TutorialManager.isFinish() && !SubscribeManager.instance.isShow();
+        bool show = eligible[actual] && TutorialManager.isFinish() && !SubscribeManager.instance.isShow();
 
         // interval is in minutes, showDuration in seconds; unscaled time keeps timing right while
         // the game is paused.
-        if (show && !b.activeSelf && Time.unscaledTime - t > interval * 60)
+        if (show && !b.activeSelf && Time.unscaledTime - hideTime > interval * 60)
         {
             b.SetActive(true);
-            t2 = Time.unscaledTime;
+            showTime = Time.unscaledTime;
         }
 
         if (!show && b.activeSelf)
@@ -69,9 +69,9 @@ public class CrossAppManager : MonoBehaviour
             b.SetActive(false);
         }
 
-        if (b.activeSelf && Time.unscaledTime - t2 > showDuration)
+        if (b.activeSelf && Time.unscaledTime - showTime > showDuration)
         {
-            t = Time.unscaledTime;
+            hideTime = Time.unscaledTime;
             b.SetActive(false);
             next();
         }
@@ -83,7 +83,7 @@ public class CrossAppManager : MonoBehaviour
         {
             // Steps one slot at a time, wrapping, and stops at the first still-eligible button.
             actual = (actual + 1) % buttons.Length;
-            if (s[actual])
+            if (eligible[actual])
                 return;
         }
     }
@@ -100,9 +100,9 @@ public class CrossAppManager : MonoBehaviour
 
     public void press()
     {
-        this.t = Time.unscaledTime;
+        hideTime = Time.unscaledTime;
         buttons[actual].SetActive(false);
-        s[actual] = false;
+        eligible[actual] = false;
         asked = actual;
 
         SecurePrefs.instance.disableUpload();

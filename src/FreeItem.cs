@@ -8,7 +8,8 @@ public class FreeItem : MonoBehaviour {
   }
 
   /// <summary>
-  /// Grants 2 coins and shows the reward screen; it has no callers in these files.
+  /// Called by message from the ad manager after the ad is watched; grants 2 coins and shows the
+  /// reward screen.
   /// </summary>
   private void Reward() {
     MissionRewardAttr r = new MissionRewardAttr();

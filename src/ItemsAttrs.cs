@@ -56,10 +56,10 @@ public class ItemsAttrs : SaveLoad {
 			item.orderOffset = attr.orderOffset;
 
 			if(item.o.GetComponent<TileObject>() != null) {
-				SpriteRenderer out_ = item.o.GetComponent<TileObject>().rotations[0].o.
+				SpriteRenderer spriteRenderer = item.o.GetComponent<TileObject>().rotations[0].o.
 										GetComponentInChildren<SpriteRenderer>(true);
-				if(out_ != null) {
-					item.sprite = out_.sprite;
+				if(spriteRenderer != null) {
+					item.sprite = spriteRenderer.sprite;
 				}
 			}
 			if(item.spriteUI == null) {

@@ -13,16 +13,16 @@ public class LockedView : MonoBehaviour {
     public bool starMode;
 
     public int rank;
-    private bool[] iterBackup;
+    private bool[] interactableBackup;
     private Button[] buttons;
 
     private int lastRank = -1;
-    private int lastRank2 = -1;
+    private int lastRequiredRank = -1;
 
     // Update is called once per frame
     void Update () {
         // Reacts to changes of either the player rank or the required rank.
-        if (lastRank != Stars.instance.rank || rank != lastRank2)
+        if (lastRank != Stars.instance.rank || rank != lastRequiredRank)
         {
             BlackWhiteGroup c = GetComponent<BlackWhiteGroup>();
 
@@ -34,7 +34,7 @@ public class LockedView : MonoBehaviour {
                 {
                     for(int i=0;i<buttons.Length;i++)
                     {
-                        buttons[i].interactable = iterBackup[i];
+                        buttons[i].interactable = interactableBackup[i];
                     }
 
                     buttons = null;
@@ -56,11 +56,11 @@ public class LockedView : MonoBehaviour {
                 if (buttons == null)
                 {
                     buttons = GetComponentsInChildren<Button>(true);
-                    iterBackup = new bool[buttons.Length];
+                    interactableBackup = new bool[buttons.Length];
 
                     for (int i = 0; i < buttons.Length; i++)
                     {
-                        iterBackup[i] = buttons[i].interactable;
+                        interactableBackup[i] = buttons[i].interactable;
                         buttons[i].interactable = false;
                     }
                 }
@@ -80,7 +80,7 @@ public class LockedView : MonoBehaviour {
             }
 
             lastRank = Stars.instance.rank;
-            lastRank2 = rank;
+            lastRequiredRank = rank;
            
         }
 	}

@@ -43,7 +43,7 @@ public class MapScreen : MonoBehaviour
         instance = this;
     }
 
-    bool first = false;
+    bool enabledBefore = false;
     Vector3 pos0;
     Vector3 pos1;
 
@@ -427,12 +427,12 @@ public class MapScreen : MonoBehaviour
         MainCamera.resetSize();
         
         // The first enable skips Update, since Start calls it after Awake.
-        if(first)
+        if(enabledBefore)
         {
             Update();
         }
 
-        first = true;
+        enabledBefore = true;
     }
 
     /// <summary>

@@ -102,9 +102,9 @@ public class MonsterItem : BaseItem {
   }
 
   public override int getOrder() {
-    MonsterValues i = MonsterAttrs.get(name);
+    MonsterValues monster = MonsterAttrs.get(name);
     // Bosses sort after everything else, then by dungeon level, then by rarity. For example, level
     // 2 with rarity 3 gives 23.
-    return (i.boss ? 999 : 0) + i.dungeonLevel * 10 + i.rarity;
+    return (monster.boss ? 999 : 0) + monster.dungeonLevel * 10 + monster.rarity;
   }
 }

@@ -10,7 +10,7 @@ public class MyCastleManager : MonoBehaviour {
     public GameObject itemsView;
     public GameObject castlesView;
     public DynamicList itemsList;
-    Castle lastShip;
+    Castle lastCastle;
     int lastMode = -1;
     int downMode;
     int mode;
@@ -18,13 +18,13 @@ public class MyCastleManager : MonoBehaviour {
 
     void Update ()
     {
-        Castle ship = Globals.castles.get();
-        if(lastShip != ship)
+        Castle castle = Globals.castles.get();
+        if(lastCastle != castle)
         {
-            floorButtons.build(ship.hasUnderground, ship.floorsLayout);
+            floorButtons.build(castle.hasUnderground, castle.floorsLayout);
             setFloor(0);
             Sun.setMode(1);
-            lastShip = ship;
+            lastCastle = castle;
         }
 
         bool anyItem = ItemsAttrs.anyItem(itemsList.names);
@@ -65,7 +65,7 @@ public class MyCastleManager : MonoBehaviour {
 
     void OnEnable()
     {
-        Castle ship = Globals.castles.get();
+        Castle castle = Globals.castles.get();
 
         lastAnyItem = false;
         lastMode = -1;
@@ -74,7 +74,7 @@ public class MyCastleManager : MonoBehaviour {
             showItems();
         else showCastles();
         Update();
-        floorButtons.build(ship.hasUnderground, ship.floorsLayout);
+        floorButtons.build(castle.hasUnderground, castle.floorsLayout);
         setFloor(0);
     }
 

@@ -74,7 +74,7 @@ public class PVPArena : MonsterJumpGenerator {
         int coordId = UnityEngine.Random.Range(0, validCoords.Count);
 
         if (validCoords.Count > 0) {
-            Vector2Int coordsToRemove = validCoords[coordId];
+            Vector2Int skullCoords = validCoords[coordId];
 
             // The skull is not counted here; it registers itself through addSkull when its Start
             // runs.
@@ -84,7 +84,7 @@ public class PVPArena : MonsterJumpGenerator {
             pvpSkull.playerName = name;
             pvpSkull.replay = replay;
 
-            objects.placeObject(skullObject, coordsToRemove.x, coordsToRemove.y, 0);
+            objects.placeObject(skullObject, skullCoords.x, skullCoords.y, 0);
         }
     }
 

@@ -30,7 +30,7 @@ public class SpellItem : BaseItem
 
     private int lastSkillLevel;
     private int lastPoints;
-    private int lastLevel;
+    private int lastRank;
     private bool lastEquip = false;
 
     public void OnEnable()
@@ -55,7 +55,7 @@ public class SpellItem : BaseItem
         // Redraws only when level, equip state, spell points or player rank changed since the last
         // frame.
         if (lastSkillLevel != spell.level || lastEquip != spell.equiped
-            || lastPoints != Player.instance.spellPoints || lastLevel != Stars.instance.rank)
+            || lastPoints != Player.instance.spellPoints || lastRank != Stars.instance.rank)
         {
             if (spell.level == -1)
             {
@@ -97,7 +97,7 @@ public class SpellItem : BaseItem
             lastSkillLevel = spell.level;
             lastEquip = spell.equiped;
             lastPoints = Player.instance.spellPoints;
-            lastLevel = Stars.instance.rank;
+            lastRank = Stars.instance.rank;
         }
     }
 
