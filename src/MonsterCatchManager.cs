@@ -217,7 +217,7 @@ public class MonsterCatchManager : MonoBehaviour
         {
             instance.monsterInfo.specialName = instance.specialName;
             // The life factor scales monster HP. Example: 200 HP with factor 1.5 becomes 300.
-            instance.monsterInfo.maxHP = (int)((float)instance.monsterInfo.maxHP * instance.monsterLife);
+            instance.monsterInfo.maxHP = (int)(instance.monsterInfo.maxHP * instance.monsterLife);
         }
 
         if (MultiplayerBattleManager.instance.active)
@@ -781,7 +781,7 @@ public class MonsterCatchManager : MonoBehaviour
             if (action.type == 1)
             {
                 // Critical hits deal 1.5 times damage, rounded up. For example, 7 becomes 11.
-                action.pd = Mathf.CeilToInt((float)action.pd * 1.5f);
+                action.pd = Mathf.CeilToInt(action.pd * 1.5f);
             }
             if (action.type == 2)
             {
@@ -877,12 +877,12 @@ public class MonsterCatchManager : MonoBehaviour
         if (turn == 1)
         {
             // Each turn start refunds 20% of max MP, rounded up.
-            player.mpBar.value = player.mpBar.value + Mathf.CeilToInt((float)player.mpBar.maxValue * 0.2f);
+            player.mpBar.value = player.mpBar.value + Mathf.CeilToInt(player.mpBar.maxValue * 0.2f);
         }
 
         if (turn == 2)
         {
-            monster.mpBar.value = monster.mpBar.value + Mathf.CeilToInt((float)monster.mpBar.maxValue * 0.2f);
+            monster.mpBar.value = monster.mpBar.value + Mathf.CeilToInt(monster.mpBar.maxValue * 0.2f);
         }
 
         // A side that cannot act this turn passes at once. In replays this is skipped, because the
@@ -1271,12 +1271,12 @@ public class MonsterCatchManager : MonoBehaviour
 
     public int getMonsterMinNumber()
     {
-        return (int)((float)MonsterAttrs.get(monsterName).minNumber * monsterDamage);
+        return (int)(MonsterAttrs.get(monsterName).minNumber * monsterDamage);
     }
 
     public int getMonsterMaxNumber()
     {
-        return (int)((float)MonsterAttrs.get(monsterName).maxNumber * monsterDamage);
+        return (int)(MonsterAttrs.get(monsterName).maxNumber * monsterDamage);
     }
 
     public bool isBattleMusic()

@@ -236,7 +236,7 @@ public class MultiplayerBattleManager : UnityEngine.MonoBehaviour, RealTimeMulti
                                 }
                                 // Set before the callback so the room-creation calls it triggers
                                 // run in the finding stage.
-                                stage = 1;
+                                stage = FINDING_STAGE;
                                 timeoutTime = 0;
                                 if (action != null) {
                                     action(true);

@@ -286,7 +286,7 @@ public class MultiplayerSocial : MonoBehaviour
     private UnityWebRequest requestGet(String location, String tk = "")
     {
         String url = "https://game-database.example/" + location;
-        if (tk != string.Empty) url += "&auth=" + tk + string.Empty;
+        if (tk != string.Empty) url += "&auth=" + tk;
         print(tk != string.Empty ? url.Replace(tk, "***") : url);
         UnityWebRequest www = UnityWebRequest.Get(url);
         www.timeout = 10;

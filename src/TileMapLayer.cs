@@ -181,7 +181,7 @@ public class TileMapLayer : MapLayer {
 		o.rotation = r;
         // With centerOrigin, shifts by half the footprint along both tile axes, e.g. 2x2 moves by
         // width+height.
-        o.transform.position = o.tileToWorld(i, j) + (o.centerOrigin ? (Vector3)(TileSize.width * (float)o.cols * 0.5f + TileSize.height * (float)o.lines * 0.5f) : Vector3.zero);
+        o.transform.position = o.tileToWorld(i, j) + (o.centerOrigin ? (Vector3)(TileSize.width * o.cols * 0.5f + TileSize.height * o.lines * 0.5f) : Vector3.zero);
 		o.updateSprite();
 		updateMap();
 	}
