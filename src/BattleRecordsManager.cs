@@ -77,17 +77,17 @@ public class BattleRecordsManager : SaveLoad
         // Only one record is removed per add, so the count stays at limit once reached.
         if (records.Count > limit)
         {
-            int older = 0;
+            int oldest = 0;
             for (int i = 0; i < records.Count; i++)
             {
                 // Keeps the index of the largest age, i.e. the oldest date; on ties the first
                 // wins.
-                if (DateTime.Now.Subtract(records[i].date).TotalSeconds > DateTime.Now.Subtract(records[older].date).TotalSeconds)
+                if (DateTime.Now.Subtract(records[i].date).TotalSeconds > DateTime.Now.Subtract(records[oldest].date).TotalSeconds)
                 {
-                    older = i;
+                    oldest = i;
                 }
             }
-            records.RemoveAt(older);
+            records.RemoveAt(oldest);
         }
     }
 

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ImageRequestManager : MonoBehaviour {
   public static ImageRequestManager instance;
-  private Queue<ImageRequest> list = new Queue<ImageRequest>();
+  private Queue<ImageRequest> queue = new Queue<ImageRequest>();
   public int delay = 5;
 
   private int t = 0;
@@ -20,10 +20,10 @@ public class ImageRequestManager : MonoBehaviour {
   void Update() {
     t++;
     // For example, 20 queued requests give 3 per pass.
-    int count = list.Count / 8 + 1;
+    int count = queue.Count / 8 + 1;
     if(t > delay) {
-      for(int c = 0; c < count && list.Count > 0; c++) {
-        ImageRequest r = list.Dequeue();
+      for(int c = 0; c < count && queue.Count > 0; c++) {
+        ImageRequest r = queue.Dequeue();
         r.sprite = Resources.Load<Sprite>(r.src);
         r.isDone = true;
         t = 0;
@@ -34,7 +34,7 @@ public class ImageRequestManager : MonoBehaviour {
   public ImageRequest Load(string src) {
     ImageRequest r = new ImageRequest();
     r.src = src;
-    if(list.Count == 0) {
+    if(queue.Count == 0) {
       // An empty queue makes the next Update eligible to process at once.
       t = delay;
     }

@@ -163,11 +163,11 @@ public class MonsterAttrs : SaveLoad {
 		attrs = this;
 		foreach(MonsterValues m in monstersAttrs) {
 			float t = m.rank / 5f;
-			MonsterRarityAttrs attrsi0 = monsterRarityAttrs[m.rarity - 1];
-			MonsterRarityAttrs attrsi1 = monsterRarityAttrs[Mathf.Min(monsterRarityAttrs.Length - 1, m.rarity)];
+			MonsterRarityAttrs rarityAttrs = monsterRarityAttrs[m.rarity - 1];
+			MonsterRarityAttrs nextRarityAttrs = monsterRarityAttrs[Mathf.Min(monsterRarityAttrs.Length - 1, m.rarity)];
 			// ranks must have an entry for every rank used.
-			MonsterRankAttrs rank = attrsi0.ranks[m.rank];
-			m.startValue = Mathf.FloorToInt((Mathf.Lerp(attrsi0.value, attrsi1.value, t) + rank.addValue + m.addValue) * 1.25f * m.awardFactor);
+			MonsterRankAttrs rank = rarityAttrs.ranks[m.rank];
+			m.startValue = Mathf.FloorToInt((Mathf.Lerp(rarityAttrs.value, nextRarityAttrs.value, t) + rank.addValue + m.addValue) * 1.25f * m.awardFactor);
 			m.value = m.startValue;
 		}
 	}

@@ -500,11 +500,11 @@ public class MonsterCatchManager : MonoBehaviour
         }
     }
 
-    public void action(bool primary, int d, int dt, EffectType e)
+    public void action(bool primary, int pd, int type, EffectType e)
     {
         Weapon weapon = Globals.weapons.get();
         WeaponSkill weaponSkill = primary ? weapon.primary : weapon.secondary;
-        action(player, monster, Player.instance.getName(), d, dt, Globals.weapons.get().strokeAnim, weaponSkill.power, e, weaponSkill.effectLevel, weaponSkill.name, 1);
+        action(player, monster, Player.instance.getName(), pd, type, Globals.weapons.get().strokeAnim, weaponSkill.power, e, weaponSkill.effectLevel, weaponSkill.name, 1);
     }
 
     private EffectType lastUsedEffect = EffectType.None;
@@ -773,7 +773,7 @@ public class MonsterCatchManager : MonoBehaviour
         else
         {
             BattleEntity self = action.isSelf ? player : monster;
-            BattleEntity he = action.isSelf ? monster : player;
+            BattleEntity opponent = action.isSelf ? monster : player;
 
             self.useMP(action.mp);
 
@@ -787,20 +787,20 @@ public class MonsterCatchManager : MonoBehaviour
             {
                 if (EffectTypesAttrs.instance.isOponentEffect(action.effect.e))
                 {
-                    he.miss();
+                    opponent.miss();
                 }
             }
             else if (action.type == 3)
             {
-                he.fatal();
+                opponent.fatal();
             }
             else
             {
                 if (EffectTypesAttrs.instance.isOponentEffect(action.effect.e))
                 {
                     print(action.pd);
-                    n = he.damage(action.pd, action.type, action.effect, action.strokeAnim);
-                    he.addEffect(action.effect);
+                    n = opponent.damage(action.pd, action.type, action.effect, action.strokeAnim);
+                    opponent.addEffect(action.effect);
                 }
                 if (EffectTypesAttrs.instance.isSelfEffect(action.effect.e))
                 {

@@ -12,10 +12,10 @@ public class PotionCounter : MonoBehaviour {
   public Image image;
 
   private BaitValues b;
-  private DateTime t0;
+  private DateTime endTime;
 
   void Update() {
-    TimeSpan ts = t0.Subtract(DateTime.Now);
+    TimeSpan ts = endTime.Subtract(DateTime.Now);
     // Only whole minutes and seconds are shown, without padding, so 1:05 appears as 1:5.
     timeText.text = ts.Minutes + ":" + ts.Seconds;
     if(ts.TotalSeconds <= 0) {
@@ -26,7 +26,7 @@ public class PotionCounter : MonoBehaviour {
 
   public void build(string name) {
     b = ItemsAttrs.get(name).o.GetComponent<BaitValues>();
-    t0 = DateTime.Now.Add(TimeSpan.FromSeconds(b.duration));
+    endTime = DateTime.Now.Add(TimeSpan.FromSeconds(b.duration));
     image.sprite = ItemsAttrs.get(name).spriteUI;
     // Occupying the group slot blocks other baits of the same group.
     BaitManager.useGroup[b.group] = b;

@@ -101,9 +101,9 @@ public class TileObjectRotation : MonoBehaviour {
         List<Renderer> rs = getSprites();
         foreach(Renderer r in rs) {
             if(r is SpriteRenderer) {
-                Color bk = (r as SpriteRenderer).color;
-                bk.a = a;
-                (r as SpriteRenderer).color = bk;
+                Color color = (r as SpriteRenderer).color;
+                color.a = a;
+                (r as SpriteRenderer).color = color;
             }
         }
     }
