@@ -50,7 +50,7 @@ public static class GameScene
     // name, money type, price, floors, capacity, rank, underground, discount
     static readonly (string n, int money, int value, int floors, int capacity, int rank, bool under, float off)[] castles = {
         ("Hut", 0, 100, 1, 5, 0, false, 0), ("Tower", 0, 5000, 2, 10, 2, false, .2f), ("Fortress", 1, 100, 2, 20, 4, true, 0) };
-    // name, shown name, dungeon level, rank, PVP arena
+    // name, dungeon level, rank, PVP arena
     static readonly (string n, int lv, int rank, bool pvp)[] maps = { ("Forest", 0, 0, false), ("Cave", 1, 2, false), ("Arena", 0, 1, true), ("Sea", 0, 5, false) };
     static readonly (string n, EffectType e)[] spells = {
         ("Fireball", EffectType.Fire), ("Heal", EffectType.Cure), ("Shield", EffectType.Defence), ("Drowse", EffectType.Sleep),

@@ -206,7 +206,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void ThePvpKingIntroducesTheEventOnce()
     {
-        Frames(2); // the server's first answers (no LastBattle yet) come before the arena opens
+        Frames(2); // the server's first answers come before the arena opens
         Press("Managers/Menu", "goMapMenu", "Arena");
         Frames(1);
         Press("World/Maps/Arena/King", "OnClick");
